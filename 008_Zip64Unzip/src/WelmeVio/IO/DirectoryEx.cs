@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+
+namespace WelmeVio.IO
+{
+	/// <summary>
+	/// Extensions for the standard System.IO.Directory class.
+	/// </summary>
+	[Serializable]
+	public class DirectoryEx
+	{
+
+		/// <summary>
+		/// Creates the directory together with any missing parent directories.
+		/// </summary>
+		public static void CreateEntireDirectory(string dir)
+		{
+			// Backslashes are the only separator the split below understands, so forward slashes
+			// are normalised first.
+			dir = dir.Replace('/','\\');
+
+			if (Directory.Exists(dir))
+				return;
+
+			// Fast path when only the last segment is missing.
+			if (Directory.Exists(Path.GetDirectoryName(dir)))
+			{
+				Directory.CreateDirectory(dir);
+			}
+			else
+			{
+				bool isRelative = true;
+
+				if (Path.IsPathRooted(dir))
+					isRelative = false;
+
+				string cd = string.Empty;
+				
+				foreach (string path in dir.Split('\\'))
+				{
+					if (isRelative == false)
+					{
+						// The first segment of a rooted path is the root itself, which already
+						// exists, so it is only remembered with a trailing separator.
+						cd = path + '\\';
+						isRelative = true;
+					}
+					else
+					{
+						cd += path;
+
+						// A file sitting where a segment should be cannot become a directory, so
+						// creation stops here.
+						if (File.Exists(cd))
+							throw new ArgumentException("Pre-existing file passed as dir argument to CreateEntireDirectory", "dir");
+						else if (!Directory.Exists(cd))
+							Directory.CreateDirectory(cd);
+						
+						cd += '\\';
+					}
+				}
+			}
+		}
+	}
+}
