@@ -1,0 +1,26 @@
+#!/usr/bin/env bash
+# Installs what is missing, builds All.sln and runs every test under Mono and Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+need=()
+command -v mono >/dev/null || need+=(mono-devel)
+command -v mono-service >/dev/null || need+=(mono-4.0-service)
+command -v xvfb-run >/dev/null || need+=(xvfb)
+command -v xauth >/dev/null || need+=(xauth)
+if [ ${#need[@]} -gt 0 ]; then
+	export DEBIAN_FRONTEND=noninteractive
+	apt-get update -qq
+	apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+
+dotnet build All.sln -nologo -v q
+
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+export MONO_IOMAP=all
+status=0
+xvfb-run -a mono "$runner" bin/Tests.dll -noshadow -parallel none -xml bin/TestResults.xml || status=$?
+total=$(grep -o 'total="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
+failed=$(grep -o 'failed="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
+echo "$((total - failed)) passed, $failed failed"
+exit $status
