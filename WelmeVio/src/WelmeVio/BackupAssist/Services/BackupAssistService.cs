@@ -1,0 +1,73 @@
+using System;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using WelmeVio.Commands.Remoting;
+using WelmeVio.Daemons.Settings;
+using WelmeVio.Daemons.StandardLogging;
+using WelmeVio.Logging;
+
+namespace WelmeVio.BackupAssist.Services
+{
+	/// <summary>
+	/// The service engine: runs the service's daemons and serves them to other processes on the
+	/// IPC endpoint of IpcConnectionSpecification.
+	/// </summary>
+	public class BackupAssistService : IDisposable
+	{
+		private IStoppableService host;
+		private StandardLoggingCommandDaemon loggingDaemon;
+		private SettingsCommandDaemon settingsDaemon;
+		private DaemonCommandServer server;
+		private IpcServerChannel channel;
+		private bool killed;
+
+		private BackupAssistService(IStoppableService host)
+		{
+			this.host = host;
+		}
+
+		public static BackupAssistService CreateInstance(IStoppableService host)
+		{
+			BackupAssistService service = new BackupAssistService(host);
+			service.Start();
+			return service;
+		}
+
+		private void Start()
+		{
+			loggingDaemon = StandardLoggingCommandDaemon.CreateInstance();
+			settingsDaemon = SettingsCommandDaemon.CreateInstance();
+			server = new DaemonCommandServer(loggingDaemon, settingsDaemon);
+
+			channel = new IpcServerChannel("ipc server", IpcConnectionSpecification.PortName);
+			ChannelServices.RegisterChannel(channel, false);
+			RemotingServices.Marshal(server, IpcConnectionSpecification.ObjectUri);
+			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service started, serving " + new IpcConnectionSpecification().Url);
+		}
+
+		/// <summary>
+		/// Stops serving and stops the daemons; a second call does nothing.
+		/// </summary>
+		public void Kill()
+		{
+			lock (this)
+			{
+				if (killed)
+					return;
+				killed = true;
+			}
+			RemotingServices.Disconnect(server);
+			channel.StopListening(null);
+			ChannelServices.UnregisterChannel(channel);
+			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service stopped");
+			loggingDaemon.Kill();
+			settingsDaemon.Kill();
+		}
+
+		public void Dispose()
+		{
+			Kill();
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace WelmeVio.Commands.Remoting
+{
+	/// <summary>
+	/// The service's local IPC endpoint, where every daemon of the service answers.
+	/// </summary>
+	public class IpcConnectionSpecification : IRemoteConnectionSpecification
+	{
+		public const string PortName = "BackupAssist";
+		public const string ObjectUri = "Commands";
+
+		public string Url { get { return "ipc://" + PortName + "/" + ObjectUri; } }
+	}
+}

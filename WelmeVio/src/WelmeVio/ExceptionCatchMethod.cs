@@ -1,0 +1,11 @@
+namespace WelmeVio
+{
+	/// <summary>
+	/// Where an exception was caught by an ExceptionCatchingProgram.
+	/// </summary>
+	public enum ExceptionCatchMethod
+	{
+		ThreadException,
+		UnhandledException
+	}
+}
