@@ -67,12 +67,18 @@ namespace Tests
 
 		public bool HasExited { get { return service.HasExited; } }
 
+		/// <summary>
+		/// The exit code of the last program Run, as the shell shows it.
+		/// </summary>
+		public int ExitCode;
+
 		public string Run(string exe, string args, string workingDirectory)
 		{
 			using (Process process = Process.Start(Info("mono", Path.Combine(Bin, exe) + " " + args, workingDirectory)))
 			{
 				string output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit();
+				ExitCode = process.ExitCode;
 				return output;
 			}
 		}
