@@ -1,0 +1,11 @@
+using System;
+
+namespace WelmeVio
+{
+	/// <summary>
+	/// Marks code that coverage measurement leaves out.
+	/// </summary>
+	public class CoverageExcludeAttribute : Attribute
+	{
+	}
+}
