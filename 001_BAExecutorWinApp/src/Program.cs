@@ -52,7 +52,7 @@ namespace BAExecutorWinApp
 			catch
 			{
 				string usageMessage = @"Usage: BAExecutor <execution key> | {1}{0}" +
-					@"where <execution key> is <job key>.<job seq>, eg '1.2{0}'" +
+					@"where <execution key> is <job key>.<job seq>, eg '1.2'{0}" +
 					@"'{1}' stands for Test Connection, which requires TestConnection.config file in BA temp folder.";
 
 				// In the usage text, {0} is the line break and {1} is the test-connection key.

@@ -63,7 +63,7 @@ namespace BackupAssistManualLauncher
 				// argument list, so it always exists.
 				BackupJob backupJob = FlexibleBADaemonProxy.Instance.Jobs.FetchJob(args[0]);
 
-				bool runUnattended = true;
+				bool runUnattended = false;
 				bool disableScheduled = true;
 
 				if(args.Length > 1)
@@ -81,16 +81,15 @@ namespace BackupAssistManualLauncher
 						string param = args[i].ToLower().Substring(0, 2);
 
 						// Only the first two characters are compared, so "-unattended" matches
-						// "-u"; "-u" clears runUnattended, which makes the run attended despite
-						// the usage text.
+						// "-u"; "-u" and "-i" make the run unattended, as the usage text says.
 						if(param == "/u" || param == "-u" || param == "un")
 						{
-							runUnattended = false;
+							runUnattended = true;
 						}
 
 						if(param == "/i" || param == "-i" || param == "in")
 						{
-							runUnattended = false;
+							runUnattended = true;
 							disableScheduled = false;
 						}
 

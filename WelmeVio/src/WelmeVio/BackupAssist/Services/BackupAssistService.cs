@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using WelmeVio.BA.Daemons.Core;
 using WelmeVio.Commands.Remoting;
 using WelmeVio.Daemons.Settings;
 using WelmeVio.Daemons.StandardLogging;
@@ -10,14 +11,15 @@ using WelmeVio.Logging;
 namespace WelmeVio.BackupAssist.Services
 {
 	/// <summary>
-	/// The service engine: runs the service's daemons and serves them to other processes on the
-	/// IPC endpoint of IpcConnectionSpecification.
+	/// The service engine: runs the service's daemons (logging, settings, backup) and serves them
+	/// to other processes on the IPC endpoint of IpcConnectionSpecification.
 	/// </summary>
 	public class BackupAssistService : IDisposable
 	{
 		private IStoppableService host;
 		private StandardLoggingCommandDaemon loggingDaemon;
 		private SettingsCommandDaemon settingsDaemon;
+		private BADaemon backupDaemon;
 		private DaemonCommandServer server;
 		private IpcServerChannel channel;
 		private bool killed;
@@ -38,7 +40,8 @@ namespace WelmeVio.BackupAssist.Services
 		{
 			loggingDaemon = StandardLoggingCommandDaemon.CreateInstance();
 			settingsDaemon = SettingsCommandDaemon.CreateInstance();
-			server = new DaemonCommandServer(loggingDaemon, settingsDaemon);
+			backupDaemon = BADaemon.CreateInstance();
+			server = new DaemonCommandServer(loggingDaemon, settingsDaemon, backupDaemon);
 
 			channel = new IpcServerChannel("ipc server", IpcConnectionSpecification.PortName);
 			ChannelServices.RegisterChannel(channel, false);
@@ -63,6 +66,7 @@ namespace WelmeVio.BackupAssist.Services
 			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service stopped");
 			loggingDaemon.Kill();
 			settingsDaemon.Kill();
+			backupDaemon.Kill();
 		}
 
 		public void Dispose()

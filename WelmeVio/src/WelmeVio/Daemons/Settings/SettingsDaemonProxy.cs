@@ -10,24 +10,25 @@ namespace WelmeVio.Daemons.Settings
 	public static class SettingsDaemonProxy
 	{
 		private static ICommandInvoker invoker;
+		private static string daemon;
 
 		/// <summary>
-		/// Every daemon of the service answers at the one endpoint, so a route through the BA
-		/// daemon needs no other handling.
+		/// With throughBADaemon the settings are served by the backup daemon, else by the settings daemon.
 		/// </summary>
 		public static void SetInstance(ICommandInvoker commandInvoker, bool throughBADaemon)
 		{
 			invoker = commandInvoker;
+			daemon = throughBADaemon ? "BADaemon" : typeof(SettingsCommandDaemon).Name;
 		}
 
 		public static Hashtable LoadSettings(string key)
 		{
-			return (Hashtable)invoker.Invoke(new Command(typeof(SettingsCommandDaemon).Name, "LoadSettings", key));
+			return (Hashtable)invoker.Invoke(new Command(daemon, "LoadSettings", key));
 		}
 
 		public static void SaveSettings(string key, Hashtable values)
 		{
-			invoker.Invoke(new Command(typeof(SettingsCommandDaemon).Name, "SaveSettings", key, values));
+			invoker.Invoke(new Command(daemon, "SaveSettings", key, values));
 		}
 	}
 }

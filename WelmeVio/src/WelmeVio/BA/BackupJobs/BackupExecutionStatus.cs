@@ -1,0 +1,14 @@
+namespace WelmeVio.BA.BackupJobs
+{
+	/// <summary>
+	/// Where an execution of a job stands.
+	/// </summary>
+	public enum BackupExecutionStatus
+	{
+		New,
+		Pending,
+		Running,
+		Completed,
+		Failed
+	}
+}

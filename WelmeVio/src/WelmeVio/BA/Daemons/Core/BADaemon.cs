@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using WelmeVio.Activities;
+using WelmeVio.BA.BackupJobs;
+using WelmeVio.Daemons;
+using WelmeVio.Daemons.Settings;
+
+namespace WelmeVio.BA.Daemons.Core
+{
+	/// <summary>
+	/// The service's backup daemon: serves jobs, starts their executions, keeps the activities
+	/// that other processes report, and serves settings to the clients that go through it.
+	/// </summary>
+	public class BADaemon : CommandDaemon
+	{
+		private Dictionary<string, Activity> activities = new Dictionary<string, Activity>();
+
+		public static BADaemon CreateInstance()
+		{
+			return new BADaemon();
+		}
+
+		public BackupJob FetchJob(string jobId)
+		{
+			return BackupJob.Load(jobId);
+		}
+
+		/// <summary>
+		/// Records the run (count and time) and starts its execution: saved New, the executor
+		/// BAExecutorWinApp.exe &lt;key&gt; started, then saved Pending with the executor's process id.
+		/// </summary>
+		public string UpdateJobForRunNow(BackupJob job, DateTime runNowTime)
+		{
+			BackupJob stored = BackupJob.Load(job.Id);
+			stored.RunNowCount++;
+			stored.LastRunNowDateTime = runNowTime;
+			stored.Save();
+
+			string key = new ExecutionKey(stored.Id + "." + stored.RunNowCount).Key;
+			BackupJobExecution execution = new BackupJobExecution(key);
+			execution.BackupEngine = stored.Engine;
+			execution.CurrentStatus = BackupExecutionStatus.New;
+			execution.SaveSettings();
+
+			ProcessStartInfo executor = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BAExecutorWinApp.exe"), key);
+			executor.UseShellExecute = false;
+			execution.ServiceLaunchedProcessId = Process.Start(executor).Id;
+			execution.CurrentStatus = BackupExecutionStatus.Pending;
+			execution.SaveSettings();
+			return "Execution " + key + " of job " + stored.Name + " started";
+		}
+
+		public Hashtable LoadSettings(string key)
+		{
+			return SettingsCommandDaemon.Read(key);
+		}
+
+		public void SaveSettings(string key, Hashtable values)
+		{
+			SettingsCommandDaemon.Write(key, values);
+		}
+
+		public string CreateServerSideActivity(string name, string description)
+		{
+			activities[name] = new Activity(name, description);
+			return name;
+		}
+
+		public void StartActivity(string key)
+		{
+			activities[key].Start();
+		}
+
+		public void SetActivityDetail(string key, object detail)
+		{
+			activities[key].Detail = detail;
+		}
+
+		public void EndActivity(string key, ActivityStatus status)
+		{
+			activities[key].End(status);
+		}
+	}
+}
