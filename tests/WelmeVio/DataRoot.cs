@@ -8,10 +8,16 @@ namespace Tests.WelmeVio
 	/// </summary>
 	public sealed class DataRoot : IDisposable
 	{
-		public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "badata-" + Guid.NewGuid().ToString("N"));
+		public readonly string Path;
 
 		public DataRoot()
+			: this(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "badata-" + Guid.NewGuid().ToString("N")))
 		{
+		}
+
+		public DataRoot(string path)
+		{
+			Path = path;
 			Environment.SetEnvironmentVariable("BACKUPASSIST_DATA", Path);
 		}
 

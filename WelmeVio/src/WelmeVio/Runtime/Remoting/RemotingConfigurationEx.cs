@@ -8,8 +8,6 @@ namespace WelmeVio.Runtime.Remoting
 	/// </summary>
 	public static class RemotingConfigurationEx
 	{
-		private static IpcClientChannel clientChannel;
-
 		/// <summary>
 		/// Each registered server channel is served by its own listening thread.
 		/// </summary>
@@ -26,16 +24,17 @@ namespace WelmeVio.Runtime.Remoting
 		}
 
 		/// <summary>
-		/// Registers the IPC client channel once per process; Mono refuses a second one.
+		/// Registers an IPC client channel unless one is registered, by this or by the runtime's
+		/// default channels; Mono refuses a second one.
 		/// </summary>
 		internal static void RegisterIpcClientChannel()
 		{
 			lock (typeof(RemotingConfigurationEx))
 			{
-				if (clientChannel != null)
-					return;
-				clientChannel = new IpcClientChannel();
-				ChannelServices.RegisterChannel(clientChannel, false);
+				foreach (IChannel channel in ChannelServices.RegisteredChannels)
+					if (channel is IpcClientChannel)
+						return;
+				ChannelServices.RegisterChannel(new IpcClientChannel(), false);
 			}
 		}
 
@@ -48,7 +47,6 @@ namespace WelmeVio.Runtime.Remoting
 			{
 				foreach (IChannel channel in ChannelServices.RegisteredChannels)
 					ChannelServices.UnregisterChannel(channel);
-				clientChannel = null;
 			}
 		}
 	}
