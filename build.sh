@@ -8,11 +8,15 @@ command -v mono >/dev/null || need+=(mono-devel)
 command -v mono-service >/dev/null || need+=(mono-4.0-service)
 command -v xvfb-run >/dev/null || need+=(xvfb)
 command -v xauth >/dev/null || need+=(xauth)
+command -v csharp >/dev/null || need+=(mono-csharp-shell)
 if [ ${#need[@]} -gt 0 ]; then
 	export DEBIAN_FRONTEND=noninteractive
 	apt-get update -qq
 	apt-get install -y -qq "${need[@]}" >/dev/null
 fi
+
+# The OEM code page that 003 reads is not in Mono's registry: seed it once.
+csharp -e 'var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Nls\CodePage"); if (k.GetValue("OEMCP") == null) k.SetValue("OEMCP", "437"); k.Close();'
 
 dotnet build All.sln -nologo -v q
 

@@ -12,7 +12,8 @@ namespace WelmeVio.BA.Daemons.Core
 {
 	/// <summary>
 	/// The service's backup daemon: serves jobs, starts their executions, keeps the activities
-	/// that other processes report, and serves settings to the clients that go through it.
+	/// that other processes report (each change is logged), and serves settings to the clients
+	/// that go through it.
 	/// </summary>
 	public class BADaemon : CommandDaemon
 	{
@@ -72,16 +73,24 @@ namespace WelmeVio.BA.Daemons.Core
 		public void StartActivity(string key)
 		{
 			activities[key].Start();
+			Log(activities[key], "started");
 		}
 
 		public void SetActivityDetail(string key, object detail)
 		{
 			activities[key].Detail = detail;
+			Log(activities[key], detail);
 		}
 
 		public void EndActivity(string key, ActivityStatus status)
 		{
 			activities[key].End(status);
+			Log(activities[key], "ended " + status);
+		}
+
+		private static void Log(Activity activity, object change)
+		{
+			Logging.EventLog.LogEvent(Logging.EventLevel.Information, "Activity", activity.Description + ": " + change);
 		}
 	}
 }
