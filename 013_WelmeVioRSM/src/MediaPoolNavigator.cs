@@ -291,10 +291,10 @@ namespace WelmeVio.RSM
         {
             if (this.isFreePool())
                 return false;
-            // Path.Combine joins with a backslash; for example, free pool "Free" and short name
-            // "DLT" give "Free\DLT". Returns false without moving when the current pool is already
-            // free.
-            string target = Path.Combine(this.GetFreePoolName(), this.shortName);
+            // The path is joined with a backslash, as pool paths are; for example, free pool "Free"
+            // and short name "DLT" give "Free\DLT". Returns false without moving when the current pool
+            // is already free.
+            string target = this.GetFreePoolName() + "\\" + this.shortName;
             return this.NavigateToPool(target);
         }
 

@@ -2,7 +2,8 @@
 // Tapes\TAPE<n> under the data root, and the tape in it the image file tape.img there: no folder
 // means no drive, no image means no tape. The image is a sequence of records, each a kind byte
 // (data or filemark), a 32-bit length and the data; end of data is the end of the file, and a
-// write erases everything after it, as on a tape.
+// write erases everything after it, as on a tape. Positions count records (blocks); a tape holds
+// Capacity bytes, of which each record takes a block.
 using System;
 using System.IO;
 
@@ -11,6 +12,7 @@ namespace WelmeVio.Tape
 	public class VirtualTapeDrive : IDisposable
 	{
 		public const int BlockSize = 65536;
+		public const long Capacity = 400L * 1000 * 1000 * 1000;
 		private const byte DataRecord = 0;
 		private const byte FilemarkRecord = 1;
 		private FileStream image;
@@ -29,6 +31,42 @@ namespace WelmeVio.Tape
 		public void Rewind()
 		{
 			image.Position = 0;
+		}
+
+		public void ForwardToEnd()
+		{
+			image.Position = image.Length;
+		}
+
+		/// <summary>
+		/// The number of records before the current position.
+		/// </summary>
+		public long Position
+		{
+			get
+			{
+				long here = image.Position, records = 0;
+				byte[] record;
+				for (image.Position = 0; image.Position < here && Read(out record); records++)
+					;
+				image.Position = here;
+				return records;
+			}
+		}
+
+		/// <summary>
+		/// What is left after the end of data.
+		/// </summary>
+		public long Remaining
+		{
+			get
+			{
+				long here = image.Position;
+				ForwardToEnd();
+				long used = Position * BlockSize;
+				image.Position = here;
+				return Capacity - used;
+			}
 		}
 
 		/// <summary>
