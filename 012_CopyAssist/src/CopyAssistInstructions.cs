@@ -5,8 +5,6 @@ using WelmeVio.Functional;
 using WelmeVio.BA.BackupSelections;
 using WelmeVio.BA.BackupEngines.FileCopy;
 using WelmeVio.BA.BackupSchemes;
-using BackupAssist.Preferences;
-using BackupAssist.Reports;
 
 namespace CopyAssist
 {

@@ -6,13 +6,9 @@ using System.Windows.Forms;
 
 using WelmeVio.Functional;
 using WelmeVio.Traverser;
-using WelmeVio.BA.IO.RecoveryType;
 using WelmeVio.IO;
-using WelmeVio.BA.Core;
 using WelmeVio.BA.IO.DirectoryPicker;
-using WelmeVio.BA.USB;
 using WelmeVio.BA.BackupSelections;
-using WelmeVio.BA.Utility;
 using WelmeVio.BA.GlobalSelections;
 using WelmeVio.UserId;
 

@@ -36,7 +36,7 @@ namespace CopyAssist
         /// <summary>
         /// Escape and Enter map to the hosted control's Close and Copy buttons.
         /// </summary>
-        public void Initialize(Controls.CopyAssistMainFormController controller)
+        public void Initialize(CopyAssistMainFormController controller)
 		{
             this.CancelButton = controlCopyAssist.buttonClose;
             this.AcceptButton = controlCopyAssist.buttonCopy;

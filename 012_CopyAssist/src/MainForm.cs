@@ -19,7 +19,7 @@ namespace CopyAssist
         /// The wiring matches the banner form. The title comes from the application name resource
         /// instead of localized settings.
         /// </summary>
-        public void Initialize(Controls.CopyAssistMainFormController controller)
+        public void Initialize(CopyAssistMainFormController controller)
 		{
 			this.CancelButton = controlCopyAssist.buttonClose;
             this.AcceptButton = controlCopyAssist.buttonCopy;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using WelmeVio.Activities;
 
 using CopyAssist.CopyAssistProgress;
-using WelmeVio.BA.Core;
 using CopyAssist.Report;
 using WelmeVio.Globalization;
 using CopyAssist.Properties;

@@ -1,26 +1,93 @@
+using System;
+using System.Collections.Generic;
+using WelmeVio.Functional;
+using WelmeVio.IO;
+
 namespace WelmeVio.Traverser
 {
 	/// <summary>
-	/// A path of the file system, Windows or POSIX, as it was given.
+	/// A path of the file system, Windows or POSIX, as it was given: a drive path (E:\...), a UNC
+	/// path (\\server\share\...) or a POSIX path. FullPath is where it is found on this system.
 	/// </summary>
 	public class Path
 	{
 		public static readonly Path Empty = new Path("");
 
-		private readonly string fullPath;
+		private readonly string logicalPath;
 
 		public Path(string path)
 		{
-			fullPath = path;
+			logicalPath = path;
 		}
 
-		public string FullPath { get { return fullPath; } }
+		/// <summary>
+		/// The path of a drive, UNC or absolute POSIX path; throws ArgumentException for any other text.
+		/// </summary>
+		public static Path FromString(string path)
+		{
+			if (string.IsNullOrEmpty(path) || path.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0
+				|| !(path.StartsWith("/") || path.StartsWith(@"\\") || (path.Length >= 3 && path.Substring(1, 2) == @":\" && char.IsLetter(path[0]))))
+				throw new ArgumentException("'" + path + "' is not a full path", "path");
+			return new Path(path);
+		}
 
-		public bool IsEmpty { get { return fullPath.Length == 0; } }
+		/// <summary>
+		/// The path as it was given.
+		/// </summary>
+		public string LogicalPath { get { return logicalPath; } }
+
+		public string FullPath { get { return Drive.ToLocal(logicalPath); } }
+
+		public bool IsEmpty { get { return logicalPath.Length == 0; } }
+
+		public Maybe<DriveLetter> DriveLetter
+		{
+			get
+			{
+				if (logicalPath.Length >= 2 && logicalPath[1] == ':' && char.IsLetter(logicalPath[0]))
+					return new DriveLetter(logicalPath[0]);
+				return Maybe<DriveLetter>.Nothing;
+			}
+		}
+
+		/// <summary>
+		/// The path itself when it is a UNC path.
+		/// </summary>
+		public Maybe<string> IsUncPath
+		{
+			get { return logicalPath.StartsWith(@"\\") ? logicalPath : Maybe<string>.Nothing; }
+		}
+
+		/// <summary>
+		/// The path of an entry in this folder.
+		/// </summary>
+		public Path Combine(Component name)
+		{
+			char separator = logicalPath.StartsWith("/") ? '/' : '\\';
+			return new Path(logicalPath.TrimEnd(separator) + separator + name);
+		}
 
 		public override string ToString()
 		{
-			return fullPath;
+			return logicalPath;
+		}
+
+		/// <summary>
+		/// One name of a path.
+		/// </summary>
+		public class Component
+		{
+			private readonly string name;
+
+			public Component(string name)
+			{
+				this.name = name;
+			}
+
+			public override string ToString()
+			{
+				return name;
+			}
 		}
 	}
 }

@@ -1,0 +1,16 @@
+namespace WelmeVio.IO
+{
+	/// <summary>
+	/// The kinds of drive, as Windows numbers them.
+	/// </summary>
+	public enum DriveType
+	{
+		DRIVE_UNKNOWN = 0,
+		DRIVE_NO_ROOT_DIR = 1,
+		DRIVE_REMOVABLE = 2,
+		DRIVE_FIXED = 3,
+		DRIVE_REMOTE = 4,
+		DRIVE_CDROM = 5,
+		DRIVE_RAMDISK = 6
+	}
+}

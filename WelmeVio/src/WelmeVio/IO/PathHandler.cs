@@ -1,0 +1,20 @@
+using System.IO;
+
+namespace WelmeVio.IO
+{
+	/// <summary>
+	/// Comparisons of paths.
+	/// </summary>
+	public static class PathHandler
+	{
+		/// <summary>
+		/// True when the path is the folder, or lies under it.
+		/// </summary>
+		public static bool IsSubdirectoryOf(string path, string folder)
+		{
+			string inner = Path.GetFullPath(Drive.ToLocal(path)).TrimEnd('/');
+			string outer = Path.GetFullPath(Drive.ToLocal(folder)).TrimEnd('/');
+			return inner == outer || inner.StartsWith(outer + "/");
+		}
+	}
+}
