@@ -8,19 +8,19 @@ namespace Tests
 {
 	/// <summary>
 	/// While it lives, answers each window the code under test opens in this process: notes what
-	/// it says (a message box's text, else its title) and presses the button of the given text,
-	/// or closes it.
+	/// it says (a message box's text, else its title) and presses the first of the given buttons
+	/// it has once that is enabled, or closes a window without one.
 	/// </summary>
 	public sealed class WindowWatcher : IDisposable
 	{
 		public readonly List<string> Seen = new List<string>();
-		private readonly string button;
+		private readonly string[] buttons;
 		private readonly Thread thread;
 		private volatile bool stopped;
 
-		public WindowWatcher(string button)
+		public WindowWatcher(params string[] buttons)
 		{
-			this.button = button;
+			this.buttons = buttons;
 			thread = new Thread(Watch);
 			thread.IsBackground = true;
 			thread.Start();
@@ -46,28 +46,59 @@ namespace Tests
 				{
 					if (form == null || answered.Contains(form) || !form.IsHandleCreated || !form.Visible)
 						continue;
-					answered.Add(form);
-					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-					lock (Seen)
-						Seen.Add(text != null ? (string)text.GetValue(form) : form.Text);
-					form.BeginInvoke(new MethodInvoker(delegate
+					try
 					{
-						foreach (Control control in form.Controls)
-							if (control is Button && control.Text == button)
-							{
-								((Button)control).PerformClick();
-								return;
-							}
-						form.Close();
-					}));
+						if (!(bool)form.Invoke(new Func<bool>(() => Answer(form))))
+							continue;
+					}
+					catch (Exception)
+					{
+						continue;
+					}
+					answered.Add(form);
 				}
 			}
 		}
 
+		/// <summary>
+		/// Presses the first of the buttons the form has, once it is enabled, or closes a form that has none.
+		/// </summary>
+		private bool Answer(Form form)
+		{
+			if (stopped)
+				return false;
+			Button press = null;
+			foreach (Control control in Descendants(form))
+				if (control is Button && Array.IndexOf(buttons, control.Text) >= 0)
+					press = press ?? (Button)control;
+			if (press != null && !press.Enabled)
+				return false;
+			FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+			lock (Seen)
+				Seen.Add(text != null ? (string)text.GetValue(form) : form.Text);
+			if (press != null)
+				press.PerformClick();
+			else
+				form.Close();
+			return true;
+		}
+
+		private static IEnumerable<Control> Descendants(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				yield return child;
+				foreach (Control grandchild in Descendants(child))
+					yield return grandchild;
+			}
+		}
+
+		/// <summary>
+		/// Stops watching; it does not wait, since the watcher may be waiting for this thread.
+		/// </summary>
 		public void Dispose()
 		{
 			stopped = true;
-			thread.Join();
 		}
 	}
 }

@@ -45,7 +45,10 @@ namespace Tests.WelmeVio
 				form.Load += (s, e) => form.Close();
 				return form;
 			};
-			closing.Main();
+			// On a thread of its own, as the message loop it ends is the thread's.
+			System.Threading.Thread loop = new System.Threading.Thread(closing.Main);
+			loop.Start();
+			loop.Join();
 			Assert.Equal("PostFinalize", closing.Calls[closing.Calls.Count - 1]);
 		}
 
