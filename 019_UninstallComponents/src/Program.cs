@@ -201,8 +201,8 @@ namespace UninstallComponents
                     String subjectFormat = "PrineRex License Deactivate Request (uninstalled from {0})";
                     String bodyFormat = "\n";
                     String body = "Hello PrineRex Support Team,\n\nWhile uninstalling PrineRex, these licenses didn't deactivate:\n{0}\n\nCan you please help?\n\nThanks and regards,\n\n{1}";
-                    String sendAsEmailAndCopyToUserFormat = "mailto:{0}&cc={1}&subject={2}&body={3}";
-                    String sendAsEmailFormat = "mailto:{0}&subject={1}&body={2}";
+                    String sendAsEmailAndCopyToUserFormat = "mailto:{0}?cc={1}&subject={2}&body={3}";
+                    String sendAsEmailFormat = "mailto:{0}?subject={1}&body={2}";
 
                     // Without an enabled mail server, the signature stays as the placeholder and
                     // no copy address is set.

@@ -36,10 +36,18 @@ namespace WelmeVio.Daemons.Settings
 				return (Hashtable)new BinaryFormatter().Deserialize(stream);
 		}
 
+		/// <summary>
+		/// Replaces the file whole, so that a reader in another process never sees half of it.
+		/// </summary>
 		internal static void Write(string key, Hashtable values)
 		{
-			using (Stream stream = File.Create(FileOf(key)))
+			string file = FileOf(key), written = file + "." + System.Diagnostics.Process.GetCurrentProcess().Id + ".tmp";
+			using (Stream stream = File.Create(written))
 				new BinaryFormatter().Serialize(stream, values);
+			if (File.Exists(file))
+				File.Replace(written, file, null);
+			else
+				File.Move(written, file);
 		}
 
 		private static string FileOf(string key)

@@ -1,0 +1,25 @@
+using System.IO;
+using System.Xml;
+
+namespace WelmeVio.Licensing
+{
+	/// <summary>
+	/// The licence store, Licensing\Licence.xml under the data root, which the installer and the
+	/// activation write: the trial's end, the products with their keys and the capabilities they
+	/// grant, and the activations of keys.
+	///   &lt;Licence trialExpires="2027-01-31"&gt;
+	///     &lt;Product name="..." key="..." primary="true" trial="false" capabilities="CanInstall,..."/&gt;
+	///     &lt;Activation key="..." code="..."/&gt;
+	/// With no store the product is unlicensed and its trial over.
+	/// </summary>
+	internal static class LicenceStore
+	{
+		public static XmlElement Load()
+		{
+			XmlDocument store = new XmlDocument();
+			string file = Path.Combine(ProductData.Root, "Licensing", "Licence.xml");
+			store.LoadXml(File.Exists(file) ? File.ReadAllText(file) : "<Licence/>");
+			return store.DocumentElement;
+		}
+	}
+}

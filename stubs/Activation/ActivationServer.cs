@@ -1,0 +1,13 @@
+// Stand-in for the vendor's activation server, which activates and deactivates product keys over
+// the internet: it is not here, so it refuses
+// every request.
+namespace WelmeVio.Licensing
+{
+	internal static class ActivationServer
+	{
+		public static bool Deactivate(string productKey, string activationCode)
+		{
+			return false;
+		}
+	}
+}
