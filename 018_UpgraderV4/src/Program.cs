@@ -3,17 +3,7 @@ using System.Windows.Forms;
 
 using WelmeVio;
 
-using BackupAssist.Application;
-using BackupAssist.Daemon;
-using BackupAssist.Daemon.Messenger;
-using BackupAssist.DailyReminderEmail;
-using BackupAssist.Daemon.Scheduling;
-using BackupAssist.Console;
-using BackupAssist.Daemon.ProcessMonitor;
-using BackupAssist.Daemon.CoordinationAgent;
 
-using BAApplication = WelmeVio.BA.Core.Application;
-using BAApplicationMode = WelmeVio.BA.Core.ApplicationMode;
 using WelmeVio.BackupAssist.Diagnostics.UI;
 
 namespace UpgraderV4

@@ -3,8 +3,13 @@
 // every request.
 namespace WelmeVio.Licensing
 {
-	internal static class ActivationServer
+	public static class ActivationServer
 	{
+		public static bool Activate(string productKey)
+		{
+			return false;
+		}
+
 		public static bool Deactivate(string productKey, string activationCode)
 		{
 			return false;

@@ -20,7 +20,7 @@ namespace WelmeVio.Licensing
 		{
 			get
 			{
-				foreach (XmlElement record in LicenceStore.Load().GetElementsByTagName("Activation"))
+				foreach (XmlElement record in LicenceStore.Load(LicenceStore.DefaultFile).GetElementsByTagName("Activation"))
 					if (string.Equals(record.GetAttribute("key"), productKey, StringComparison.OrdinalIgnoreCase))
 						return new Activation(record.GetAttribute("key"), record.GetAttribute("code"));
 				return null;

@@ -14,10 +14,11 @@ namespace WelmeVio.Licensing
 	/// </summary>
 	internal static class LicenceStore
 	{
-		public static XmlElement Load()
+		public static string DefaultFile { get { return Path.Combine(ProductData.Root, "Licensing", "Licence.xml"); } }
+
+		public static XmlElement Load(string file)
 		{
 			XmlDocument store = new XmlDocument();
-			string file = Path.Combine(ProductData.Root, "Licensing", "Licence.xml");
 			store.LoadXml(File.Exists(file) ? File.ReadAllText(file) : "<Licence/>");
 			return store.DocumentElement;
 		}

@@ -10,8 +10,19 @@ namespace WelmeVio.Licensing
 	/// </summary>
 	public class ProductManager
 	{
+		private readonly string store;
+
 		protected ProductManager()
+			: this(LicenceStore.DefaultFile)
 		{
+		}
+
+		/// <summary>
+		/// The products of another licence store, such as an earlier version's.
+		/// </summary>
+		public ProductManager(string store)
+		{
+			this.store = store;
 		}
 
 		public static ProductManager GetInstance()
@@ -24,7 +35,7 @@ namespace WelmeVio.Licensing
 			get
 			{
 				List<Product> products = new List<Product>();
-				foreach (XmlElement record in LicenceStore.Load().GetElementsByTagName("Product"))
+				foreach (XmlElement record in LicenceStore.Load(store).GetElementsByTagName("Product"))
 					products.Add(new Product(record));
 				return products;
 			}
@@ -42,7 +53,7 @@ namespace WelmeVio.Licensing
 		{
 			get
 			{
-				string end = LicenceStore.Load().GetAttribute("trialExpires");
+				string end = LicenceStore.Load(LicenceStore.DefaultFile).GetAttribute("trialExpires");
 				return end.Length == 0 || DateTime.Parse(end, CultureInfo.InvariantCulture) < DateTimeEx.Now;
 			}
 		}

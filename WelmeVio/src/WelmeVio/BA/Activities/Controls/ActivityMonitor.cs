@@ -12,7 +12,7 @@ namespace WelmeVio.BA.Activities.Controls
 	/// </summary>
 	public class ActivityMonitor : UserControl
 	{
-		private readonly ListView list = new ListView();
+		protected readonly ListView list = new ListView();
 		private readonly Panel detailPanel = new Panel();
 		private readonly Timer timer = new Timer();
 		private readonly Dictionary<Type, Control> views = new Dictionary<Type, Control>();

@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace WelmeVio.BackupAssist.Setup
+{
+	/// <summary>
+	/// Carries the settings and jobs of version 4/5 over to version 6, once.
+	/// </summary>
+	public class BackupAssistV4Migrator
+	{
+		private readonly BackupAssistRegistry registry;
+		private readonly V4DataFinder finder;
+
+		public BackupAssistV4Migrator(BackupAssistRegistry registry, V4DataFinder finder)
+		{
+			this.registry = registry;
+			this.finder = finder;
+		}
+
+		/// <summary>
+		/// True when version 4/5 settings are there and every one of them can be read.
+		/// </summary>
+		public bool HasSettingsAvailable
+		{
+			get
+			{
+				if (!Directory.Exists(finder.SettingsFolder) || Directory.GetFiles(finder.SettingsFolder, "*.settings").Length == 0)
+					return false;
+				try
+				{
+					foreach (string file in Directory.GetFiles(finder.SettingsFolder, "*.settings"))
+						Read(file);
+					return true;
+				}
+				catch (Exception)
+				{
+					return false;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Copies each setting into the version 6 store, and the jobs beside the version 6 jobs.
+		/// </summary>
+		public void PerformUpgrade()
+		{
+			foreach (string file in Directory.GetFiles(finder.SettingsFolder, "*.settings"))
+				Daemons.Settings.SettingsCommandDaemon.Write(Path.GetFileNameWithoutExtension(file), Read(file));
+			if (Directory.Exists(finder.JobsFolder))
+				foreach (string job in Directory.GetFiles(finder.JobsFolder, "*.job"))
+					File.Copy(job, Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job)), true);
+		}
+
+		public bool HasMigrated
+		{
+			get { return registry.GetValue("V4SettingsMigrated") == "true"; }
+			set { registry.SetValue("V4SettingsMigrated", value ? "true" : "false"); }
+		}
+
+		private static Hashtable Read(string file)
+		{
+			using (Stream stream = File.OpenRead(file))
+				return (Hashtable)new BinaryFormatter().Deserialize(stream);
+		}
+	}
+}
