@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
+using System.Windows.Forms;
+using Tests.WelmeVio;
+using global::WelmeVio.BA.ServiceProcess;
+using global::WelmeVio.BackupAssist.Setup;
+using UpgraderV4;
+using Xunit;
+
+namespace Tests.UpgraderV4
+{
+	public class UpgraderV4Tests
+	{
+		// Runs the wizard's window in a message loop of its own, as Program does, until it closes.
+		private static Thread Run(Action<MigrationWizardV4Form> shown)
+		{
+			Thread loop = new Thread(() =>
+			{
+				MigrationWizardV4Form form = new MigrationWizardV4Form();
+				form.Shown += delegate { shown(form); };
+				Application.Run(form);
+			});
+			loop.SetApartmentState(ApartmentState.STA);
+			loop.Start();
+			return loop;
+		}
+
+		[Fact]
+		public void WithoutVersion4DataTheErrorIsShownAndTheWizardEnds()
+		{
+			using (new DataRoot())
+			using (WindowWatcher watcher = new WindowWatcher("OK"))
+			{
+				Assert.True(Run(form => { }).Join(30000));
+				Assert.Contains("Migration cannot proceed because there are no version 4 settings available, or they are corrupt.", watcher.Seen);
+			}
+		}
+
+		[Fact]
+		public void TheMigrationRestartsTheServiceCopiesTheDataTriesTheKeysAndFinishLaunchesVersion6()
+		{
+			using (ServiceProcess service = new ServiceProcess())
+			using (new DataRoot(service.DataRoot))
+			{
+				string v4 = Path.Combine(service.DataRoot, "v4");
+				Directory.CreateDirectory(Path.Combine(v4, "Settings"));
+				Directory.CreateDirectory(Path.Combine(v4, "Jobs"));
+				using (Stream settings = File.Create(Path.Combine(v4, "Settings", "Preferences.settings")))
+					new BinaryFormatter().Serialize(settings, new Hashtable { { "smtpHost", "mail.local" } });
+				File.WriteAllText(Path.Combine(v4, "Jobs", "7.job"), "Name=Old\n");
+				File.WriteAllText(Path.Combine(v4, "Licence.xml"), "<Licence><Product name='v5' key='V5-LEGACY-KEY' primary='true'/></Licence>");
+				service.Start();
+				Step1 step = null;
+				try
+				{
+					using (WindowWatcher watcher = new WindowWatcher("OK", "Finish"))
+					{
+						Thread loop = Run(form =>
+						{
+							step = FindStep(form);
+							((Button)typeof(Step1).GetField("migrationButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step)).PerformClick();
+						});
+						Assert.True(loop.Join(180000));
+						Assert.Contains("These product keys could not be activated: V5-LEGACY-KEY", watcher.Seen);
+					}
+					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Settings", "Preferences.settings")));
+					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Jobs", "7.job")));
+					Assert.True(new BackupAssistV4Migrator(new BackupAssistRegistry(), new V4DataFinder("")).HasMigrated);
+					Assert.Contains("Service started", service.Log("BackupAssist.log").Substring(service.Log("BackupAssist.log").IndexOf("Service stopped")));
+					ServiceProcess.Until(() => Console().Count > 0);
+					Assert.NotEmpty(Console());
+				}
+				finally
+				{
+					new BackupAssistRegistry().SetValue("V4SettingsMigrated", "false");
+					BAService.ServiceStop(BAServiceType.BackupAssist, 30);
+					Console().ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
+				}
+			}
+		}
+
+		// The processes of the version 6 console, BackupAssist.exe.
+		private static System.Collections.Generic.List<int> Console()
+		{
+			System.Collections.Generic.List<int> pids = new System.Collections.Generic.List<int>();
+			foreach (string process in Directory.GetDirectories("/proc"))
+				try
+				{
+					if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains("BackupAssist.exe"))
+						pids.Add(int.Parse(Path.GetFileName(process)));
+				}
+				catch (Exception) { }
+			return pids;
+		}
+
+		private static Step1 FindStep(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				Step1 step = child as Step1 ?? FindStep(child);
+				if (step != null)
+					return step;
+			}
+			return null;
+		}
+	}
+}
