@@ -15,8 +15,6 @@ namespace WelmeVio.Licensing
 			this.record = record;
 		}
 
-		public string Name { get { return record.GetAttribute("name"); } }
-
 		public string ProductKey { get { return record.GetAttribute("key"); } }
 
 		public bool IsPrimary { get { return record.GetAttribute("primary") == "true"; } }

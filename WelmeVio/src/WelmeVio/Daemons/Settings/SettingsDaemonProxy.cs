@@ -18,7 +18,7 @@ namespace WelmeVio.Daemons.Settings
 		public static void SetInstance(ICommandInvoker commandInvoker, bool throughBADaemon)
 		{
 			invoker = commandInvoker;
-			daemon = throughBADaemon ? "BADaemon" : typeof(SettingsCommandDaemon).Name;
+			daemon = throughBADaemon ? typeof(BA.Daemons.Core.BADaemon).Name : typeof(SettingsCommandDaemon).Name;
 		}
 
 		public static Hashtable LoadSettings(string key)
