@@ -23,7 +23,8 @@ dotnet build All.sln -nologo -v q
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
 status=0
-xvfb-run -a mono "$runner" bin/Tests.dll -noshadow -parallel none -xml bin/TestResults.xml || status=$?
+# A hang ends the run after 40 minutes; -verbose names the test it hung in.
+timeout -k 10 2400 xvfb-run -a mono "$runner" bin/Tests.dll -noshadow -parallel none -verbose -xml bin/TestResults.xml || status=$?
 total=$(grep -o 'total="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
 failed=$(grep -o 'failed="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
 echo "$((total - failed)) passed, $failed failed"

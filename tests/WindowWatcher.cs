@@ -9,7 +9,7 @@ namespace Tests
 	/// <summary>
 	/// While it lives, answers each window the code under test opens in this process: notes what
 	/// it says (a message box's text, else its title) and presses the first of the given buttons
-	/// it has once that is enabled, or closes a window without one.
+	/// it has once that is enabled, or closes a dialog without one.
 	/// </summary>
 	public sealed class WindowWatcher : IDisposable
 	{
@@ -61,7 +61,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Presses the first of the buttons the form has, once it is enabled, or closes a form that has none.
+		/// Presses the first of the buttons the form has, once it is enabled, or closes a dialog that has none.
 		/// </summary>
 		private bool Answer(Form form)
 		{
@@ -71,7 +71,7 @@ namespace Tests
 			foreach (Control control in Descendants(form))
 				if (control is Button && Array.IndexOf(buttons, control.Text) >= 0)
 					press = press ?? (Button)control;
-			if (press != null && !press.Enabled)
+			if (press != null ? !press.Enabled : !form.Modal)
 				return false;
 			FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 			lock (Seen)

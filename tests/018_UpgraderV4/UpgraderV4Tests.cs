@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Threading;
 using System.Windows.Forms;
 using Tests.WelmeVio;
 using global::WelmeVio.BA.ServiceProcess;
@@ -15,18 +14,14 @@ namespace Tests.UpgraderV4
 {
 	public class UpgraderV4Tests
 	{
-		// Runs the wizard's window in a message loop of its own, as Program does, until it closes.
-		private static Thread Run(Action<MigrationWizardV4Form> shown)
+		// Runs the wizard's window in a message loop, as Program does, until it closes. All the
+		// tests' windows live on this one thread: Mono's WinForms hands every background worker's
+		// completion to the first thread that showed a window.
+		private static void Run(Action<MigrationWizardV4Form> shown)
 		{
-			Thread loop = new Thread(() =>
-			{
-				MigrationWizardV4Form form = new MigrationWizardV4Form();
-				form.Shown += delegate { shown(form); };
-				Application.Run(form);
-			});
-			loop.SetApartmentState(ApartmentState.STA);
-			loop.Start();
-			return loop;
+			MigrationWizardV4Form form = new MigrationWizardV4Form();
+			form.Shown += delegate { shown(form); };
+			Application.Run(form);
 		}
 
 		[Fact]
@@ -35,7 +30,7 @@ namespace Tests.UpgraderV4
 			using (new DataRoot())
 			using (WindowWatcher watcher = new WindowWatcher("OK"))
 			{
-				Assert.True(Run(form => { }).Join(30000));
+				Run(form => { });
 				Assert.Contains("Migration cannot proceed because there are no version 4 settings available, or they are corrupt.", watcher.Seen);
 			}
 		}
@@ -59,12 +54,11 @@ namespace Tests.UpgraderV4
 				{
 					using (WindowWatcher watcher = new WindowWatcher("OK", "Finish"))
 					{
-						Thread loop = Run(form =>
+						Run(form =>
 						{
 							step = FindStep(form);
 							((Button)typeof(Step1).GetField("migrationButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step)).PerformClick();
 						});
-						Assert.True(loop.Join(180000));
 						Assert.Contains("These product keys could not be activated: V5-LEGACY-KEY", watcher.Seen);
 					}
 					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Settings", "Preferences.settings")));
