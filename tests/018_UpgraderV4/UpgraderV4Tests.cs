@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using System.Windows.Forms;
 using Tests.WelmeVio;
 using global::WelmeVio.BA.ServiceProcess;
@@ -14,14 +15,21 @@ namespace Tests.UpgraderV4
 {
 	public class UpgraderV4Tests
 	{
-		// Runs the wizard's window in a message loop, as Program does, until it closes. All the
-		// tests' windows live on this one thread: Mono's WinForms hands every background worker's
-		// completion to the first thread that showed a window.
-		private static void Run(Action<MigrationWizardV4Form> shown)
+		// Runs the wizard's window in a message loop of its own, as Program does, until it closes.
+		// Mono's WinForms hands every background worker's completion to the thread that first made
+		// a synchronization context: that is made here first, on the thread all other tests use.
+		private static Thread Run(Action<MigrationWizardV4Form> shown)
 		{
-			MigrationWizardV4Form form = new MigrationWizardV4Form();
-			form.Shown += delegate { shown(form); };
-			Application.Run(form);
+			new WindowsFormsSynchronizationContext();
+			Thread loop = new Thread(() =>
+			{
+				MigrationWizardV4Form form = new MigrationWizardV4Form();
+				form.Shown += delegate { shown(form); };
+				Application.Run(form);
+			});
+			loop.SetApartmentState(ApartmentState.STA);
+			loop.Start();
+			return loop;
 		}
 
 		[Fact]
@@ -30,7 +38,7 @@ namespace Tests.UpgraderV4
 			using (new DataRoot())
 			using (WindowWatcher watcher = new WindowWatcher("OK"))
 			{
-				Run(form => { });
+				Assert.True(Run(form => { }).Join(30000));
 				Assert.Contains("Migration cannot proceed because there are no version 4 settings available, or they are corrupt.", watcher.Seen);
 			}
 		}
@@ -54,11 +62,12 @@ namespace Tests.UpgraderV4
 				{
 					using (WindowWatcher watcher = new WindowWatcher("OK", "Finish"))
 					{
-						Run(form =>
+						Thread loop = Run(form =>
 						{
 							step = FindStep(form);
 							((Button)typeof(Step1).GetField("migrationButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step)).PerformClick();
 						});
+						Assert.True(loop.Join(180000));
 						Assert.Contains("These product keys could not be activated: V5-LEGACY-KEY", watcher.Seen);
 					}
 					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Settings", "Preferences.settings")));
@@ -78,7 +87,7 @@ namespace Tests.UpgraderV4
 		}
 
 		// The processes of the version 6 console, BackupAssist.exe.
-		private static System.Collections.Generic.List<int> Console()
+		internal static System.Collections.Generic.List<int> Console()
 		{
 			System.Collections.Generic.List<int> pids = new System.Collections.Generic.List<int>();
 			foreach (string process in Directory.GetDirectories("/proc"))

@@ -10,6 +10,7 @@ namespace WelmeVio.BA.Activities.Controls
 		public ActivityTreeControl()
 		{
 			list.Dock = DockStyle.Fill;
+			list.BringToFront();
 			list.Columns[0].Width = 220;
 			list.Columns[1].Width = 90;
 		}

@@ -59,7 +59,11 @@ namespace WelmeVio.Windows.Forms.Wizard
 
 		public bool ButtonsEnabled
 		{
-			set { backButton.Enabled = nextButton.Enabled = cancelButton.Enabled = value; }
+			set
+			{
+				nextButton.Enabled = cancelButton.Enabled = value;
+				backButton.Enabled = value && current > 0;
+			}
 		}
 
 		public void AddStep(WizardStep step)
