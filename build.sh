@@ -21,10 +21,12 @@ csharp -e 'var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\C
 dotnet build All.sln -nologo -v q
 
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+# The runner is started from bin/, as the programs are: forms read files beside the started program.
+cp -n "$(dirname "$runner")"/* bin/
 export MONO_IOMAP=all
 status=0
 # A hang ends the run after 40 minutes; -verbose names the test it hung in.
-timeout -k 10 2400 xvfb-run -a mono "$runner" bin/Tests.dll -noshadow -parallel none -verbose -xml bin/TestResults.xml || status=$?
+timeout -k 10 2400 xvfb-run -a mono bin/xunit.console.exe bin/Tests.dll -noshadow -parallel none -verbose -xml bin/TestResults.xml || status=$?
 total=$(grep -o 'total="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
 failed=$(grep -o 'failed="[0-9]*"' bin/TestResults.xml | head -1 | tr -dc 0-9)
 echo "$((total - failed)) passed, $failed failed"

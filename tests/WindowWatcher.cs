@@ -14,6 +14,10 @@ namespace Tests
 	public sealed class WindowWatcher : IDisposable
 	{
 		public readonly List<string> Seen = new List<string>();
+		/// <summary>
+		/// Called on each window before it is answered, to fill it in.
+		/// </summary>
+		public Action<Form> Fill = delegate { };
 		private readonly string[] buttons;
 		private readonly Thread thread;
 		private volatile bool stopped;
@@ -76,6 +80,7 @@ namespace Tests
 			FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 			lock (Seen)
 				Seen.Add(text != null ? (string)text.GetValue(form) : form.Text);
+			Fill(form);
 			if (press != null)
 				press.PerformClick();
 			else

@@ -204,7 +204,7 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
 
             StandardLoggingDaemonProxy.SetInstance(new SpecificDaemonCommandInvoker(loggingDaemon));
             SettingsDaemonProxy.SetInstance(new SpecificDaemonCommandInvoker(settingsDaemon), false);
-            SettingsBase.UseServer = true;
+            WelmeVio.Settings.SettingsBase.UseServer = true;
             StandardLoggingDaemonProxy.UseServer = true;
         }
 
@@ -413,8 +413,10 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
         private void CleanUpWaitDialog(Thread t, Form focusForm)
         {
             // The loading screen runs its own message loop on another thread, so Close must be
-            // marshalled there through Invoke. The loop then waits up to 90 one-second polls,
-            // about 90 seconds, for that thread to end before aborting it.
+            // marshalled there through Invoke, once its window exists. The loop then waits up to
+            // 90 one-second polls, about 90 seconds, for that thread to end before aborting it.
+            while (!_loadingScreen.IsHandleCreated)
+                Thread.Sleep(50);
             _loadingScreen.Invoke(new MethodInvoker(StopProcessLoadingWorkerThread));
             int timeout = 0;
             while (t.IsAlive)

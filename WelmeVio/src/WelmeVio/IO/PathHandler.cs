@@ -16,5 +16,13 @@ namespace WelmeVio.IO
 			string outer = Path.GetFullPath(Drive.ToLocal(folder)).TrimEnd('/');
 			return inner == outer || inner.StartsWith(outer + "/");
 		}
+
+		/// <summary>
+		/// True for a full path: from a drive (C:\), a share (\\server) or the root (/).
+		/// </summary>
+		public static bool IsPathRooted(string path)
+		{
+			return System.Text.RegularExpressions.Regex.IsMatch(path, @"^([A-Za-z]:[\\/]|\\\\|/)");
+		}
 	}
 }
