@@ -16,11 +16,8 @@ namespace Tests.UpgraderV4
 	public class UpgraderV4Tests
 	{
 		// Runs the wizard's window in a message loop of its own, as Program does, until it closes.
-		// Mono's WinForms hands every background worker's completion to the thread that first made
-		// a synchronization context: that is made here first, on the thread all other tests use.
 		private static Thread Run(Action<MigrationWizardV4Form> shown)
 		{
-			new WindowsFormsSynchronizationContext();
 			Thread loop = new Thread(() =>
 			{
 				MigrationWizardV4Form form = new MigrationWizardV4Form();
