@@ -9,7 +9,8 @@ namespace Tests
 	/// <summary>
 	/// While it lives, answers each window the code under test opens in this process: notes what
 	/// it says (a message box's text, else its title) and presses the first of the given buttons
-	/// it has once that is enabled, or closes a dialog without one.
+	/// it has once that is enabled, or closes a window without one: a dialog at once, another window
+	/// once it has stayed a while, since it may be about to open a dialog, or to close.
 	/// </summary>
 	public sealed class WindowWatcher : IDisposable
 	{
@@ -20,6 +21,7 @@ namespace Tests
 		public Action<Form> Fill = delegate { };
 		private readonly string[] buttons;
 		private readonly Thread thread;
+		private readonly List<Form> staying = new List<Form>();
 		private volatile bool stopped;
 
 		public WindowWatcher(params string[] buttons)
@@ -65,7 +67,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Presses the first of the buttons the form has, once it is enabled, or closes a dialog that has none.
+		/// Presses the first of the buttons the form has, once it is enabled, or closes a form that has none.
 		/// </summary>
 		private bool Answer(Form form)
 		{
@@ -75,8 +77,13 @@ namespace Tests
 			foreach (Control control in Descendants(form))
 				if (control is Button && Array.IndexOf(buttons, control.Text) >= 0)
 					press = press ?? (Button)control;
-			if (press != null ? !press.Enabled : !form.Modal)
+			if (press != null && !press.Enabled)
 				return false;
+			if (press == null && !form.Modal && staying.IndexOf(form) < 0)
+			{
+				staying.Add(form);
+				return false;
+			}
 			FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 			lock (Seen)
 				Seen.Add(text != null ? (string)text.GetValue(form) : form.Text);

@@ -70,9 +70,10 @@ namespace Tests.HyperVConfigReporter
 			// A program's base folder ends with a separator, which xunit's domain leaves out.
 			AppDomainSetup setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppDomain.CurrentDomain, null);
 			setup.ApplicationBase = setup.ApplicationBase.TrimEnd('/') + "/";
+			MainForm form = null;
 			try
 			{
-				MainForm form = new MainForm();
+				form = new MainForm();
 				Call(form, "LoadVirtualMachineConfig");
 				CustomDataGridView grid = (CustomDataGridView)Field(form, "gridVirtualMachines");
 				grid.DataSource = new BindingSource { DataSource = Field(form, "_configs") };
@@ -120,6 +121,9 @@ namespace Tests.HyperVConfigReporter
 			}
 			finally
 			{
+				// Application.Exit in a later test would close a window left open here.
+				if (form != null)
+					form.Dispose();
 				Directory.SetCurrentDirectory(cwd);
 			}
 		}
