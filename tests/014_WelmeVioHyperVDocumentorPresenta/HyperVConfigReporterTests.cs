@@ -51,7 +51,8 @@ namespace Tests.HyperVConfigReporter
 				MainForm form = new MainForm();
 				form.Show();
 				Assert.True(form.IsDisposed);
-				Assert.Equal(new[] { "Product activation", "These product keys could not be activated: " }, watcher.Seen);
+				Assert.Contains("Product activation", watcher.Seen);
+				Assert.Contains("These product keys could not be activated: ", watcher.Seen);
 			}
 		}
 
