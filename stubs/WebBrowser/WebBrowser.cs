@@ -39,7 +39,7 @@ namespace System.Windows.Forms
 		internal void Write(string text)
 		{
 			html.Append(text);
-			Text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(DocumentText, "<(p|tr|h1)[ >]", "\r\n$0"), "<[^>]*>", ""));
+			AppendText(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<(p|tr|h1)[ >]", "\r\n$0"), "<[^>]*>", "")));
 		}
 
 		public void Print()
