@@ -62,7 +62,20 @@ namespace WelmeVio.IO
 			return path;
 		}
 
-		private static Dictionary<string, string> Map()
+		/// <summary>
+		/// Maps the root (E: or \\server\share) to the target, or removes it when the target is null.
+		/// </summary>
+		internal static void SetMapping(string root, string target)
+		{
+			string file = Path.Combine(ProductData.Folder("Windows"), "Drives.txt");
+			List<string> lines = new List<string>(File.Exists(file) ? File.ReadAllLines(file) : new string[0]);
+			lines.RemoveAll(line => line.Trim().StartsWith(root + " ", StringComparison.OrdinalIgnoreCase));
+			if (target != null)
+				lines.Add(root + " " + target);
+			File.WriteAllLines(file, lines.ToArray());
+		}
+
+		internal static Dictionary<string, string> Map()
 		{
 			Dictionary<string, string> map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			string file = Path.Combine(ProductData.Root, "Windows", "Drives.txt");

@@ -34,6 +34,11 @@ namespace WelmeVio.VSSInterop
 					return writers;
 				}
 			}
+
+			public static class WriterGuids
+			{
+				public static readonly Guid HyperV = new Guid("66841cd4-6ded-4f4b-8f17-fd23f8ddc3de");
+			}
 		}
 
 		public static class SnapshotMgmt

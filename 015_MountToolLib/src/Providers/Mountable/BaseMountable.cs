@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using WelmeVio.IO;
 using WelmeVio.Globalization;
 using WelmeVio.Settings;
-using WelmeVio.DataContracts;
 using MountToolLib.Providers.VHD;
 
 namespace MountToolLib.Providers.Mountable

@@ -5,6 +5,7 @@ namespace WelmeVio.IO
 	/// <summary>
 	/// The letter of a Windows drive; None is no drive.
 	/// </summary>
+	[Serializable]
 	public class DriveLetter
 	{
 		public static readonly DriveLetter None = new DriveLetter();

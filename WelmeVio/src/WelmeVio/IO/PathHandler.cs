@@ -24,5 +24,13 @@ namespace WelmeVio.IO
 		{
 			return System.Text.RegularExpressions.Regex.IsMatch(path, @"^([A-Za-z]:[\\/]|\\\\|/)");
 		}
+
+		/// <summary>
+		/// The name without the characters a Windows file name may not hold.
+		/// </summary>
+		public static string SanitizePath(string name)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(name, @"[\x00-\x1f""*/:<>?\\|]", "");
+		}
 	}
 }

@@ -61,11 +61,44 @@ namespace WelmeVio.Traverser
 		/// <summary>
 		/// The path of an entry in this folder.
 		/// </summary>
-		public Path Combine(Component name)
+		public Path Construct(Component name)
 		{
-			char separator = logicalPath.StartsWith("/") ? '/' : '\\';
-			return new Path(logicalPath.TrimEnd(separator) + separator + name);
+			return new Path(logicalPath.TrimEnd(Separator) + Separator + name);
 		}
+
+		/// <summary>
+		/// The folder that holds this path; Empty for a root.
+		/// </summary>
+		public Path Parent
+		{
+			get
+			{
+				string root = VolumeRoot.logicalPath;
+				string trimmed = logicalPath.TrimEnd(Separator);
+				if (trimmed.Length < root.Length)
+					return Empty;
+				int last = trimmed.LastIndexOf(Separator);
+				return new Path(last < root.Length ? root : trimmed.Substring(0, last));
+			}
+		}
+
+		/// <summary>
+		/// The root of the path's volume: "E:\", "\\server\share\" or "/".
+		/// </summary>
+		public Path VolumeRoot
+		{
+			get
+			{
+				if (logicalPath.StartsWith("/"))
+					return new Path("/");
+				if (!logicalPath.StartsWith(@"\\"))
+					return new Path(logicalPath.Substring(0, Math.Min(2, logicalPath.Length)) + @"\");
+				string[] parts = logicalPath.Substring(2).Split('\\');
+				return new Path(@"\\" + parts[0] + (parts.Length > 1 ? @"\" + parts[1] : "") + @"\");
+			}
+		}
+
+		private char Separator { get { return logicalPath.StartsWith("/") ? '/' : '\\'; } }
 
 		public override string ToString()
 		{
@@ -82,6 +115,11 @@ namespace WelmeVio.Traverser
 			public Component(string name)
 			{
 				this.name = name;
+			}
+
+			public static explicit operator Component(string name)
+			{
+				return new Component(name);
 			}
 
 			public override string ToString()

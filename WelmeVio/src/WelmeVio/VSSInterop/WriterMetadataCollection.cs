@@ -9,6 +9,19 @@ namespace WelmeVio.VSSInterop
 	public class WriterMetadataCollection : List<WriterMetadata>
 	{
 		/// <summary>
+		/// The components of every writer.
+		/// </summary>
+		public IEnumerable<WriterMetadata.Component> Components
+		{
+			get
+			{
+				foreach (WriterMetadata writer in this)
+					foreach (WriterMetadata.Component component in writer.Components)
+						yield return component;
+			}
+		}
+
+		/// <summary>
 		/// A listing of every writer, its components and their files.
 		/// </summary>
 		public StringBuilder PrettyPrint()

@@ -7,7 +7,6 @@ using System.Threading;
 using WelmeVio.Logging;
 using WelmeVio.Globalization;
 
-using WelmeVio.FileCatalogue;
 using WelmeVio.IO;
 
 using WelmeVio.Settings;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using WelmeVio.IO;
-using WelmeVio.BA.Core;
-using WelmeVio.BA.Interop;
 using WelmeVio.Functional;
 using MountToolLib;
 using WelmeVio.Globalization;

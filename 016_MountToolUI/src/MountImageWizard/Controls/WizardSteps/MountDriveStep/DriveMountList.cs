@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using WelmeVio.Windows.Forms.Components;
-using WelmeVio.BA.Core;
-using WelmeVio.BA.Interop;
 using MountToolLib;
 
 namespace MountToolUI.MountImageWizard.Controls.WizardSteps.MountDriveStep

@@ -74,10 +74,10 @@ namespace WelmeVio.BA.IO.DirectoryPicker
 			FilesystemTraverser traverser = new FilesystemTraverser(path);
 			List<TreeNode> children = new List<TreeNode>();
 			foreach (Path.Component folder in traverser.GetDirectories())
-				children.Add(NewNode(path.Combine(folder), folder.ToString(), true));
+				children.Add(NewNode(path.Construct(folder), folder.ToString(), true));
 			if (properties.ShowFiles)
 				foreach (KeyValuePair<Path.Component, FileInfo> file in traverser.GetFiles())
-					children.Add(NewNode(path.Combine(file.Key), file.Key.ToString(), false));
+					children.Add(NewNode(path.Construct(file.Key), file.Key.ToString(), false));
 			children.Sort((a, b) => string.CompareOrdinal(a.Text, b.Text));
 			updating = true;
 			foreach (TreeNode child in children)

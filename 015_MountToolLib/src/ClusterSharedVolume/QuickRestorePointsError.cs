@@ -1,0 +1,10 @@
+namespace MountToolLib.ClusterSharedVolume
+{
+	public enum QuickRestorePointsError
+	{
+		General,
+		VhdApiNotAvailable,
+		CreateDifferencingVHD,
+		ReparentVHD
+	}
+}

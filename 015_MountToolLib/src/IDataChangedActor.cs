@@ -1,0 +1,10 @@
+namespace MountToolLib
+{
+	/// <summary>
+	/// Told whenever a mountable is mounted or unmounted.
+	/// </summary>
+	public interface IDataChangedActor
+	{
+		void DataChangedAction();
+	}
+}

@@ -1,0 +1,9 @@
+namespace MountToolLib
+{
+	/// <summary>
+	/// Mounts a VSS snapshot backup.
+	/// </summary>
+	public interface ISnapshotMountable
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace MountToolLib
+{
+	/// <summary>
+	/// A backup location kept as a VSS snapshot.
+	/// </summary>
+	public interface IVSSBackupLocationProperties : IBackupLocationProperties
+	{
+	}
+}
