@@ -17,7 +17,7 @@ namespace MountImageExample
 	/// An example caller of the MountToolUI controls, the mount image wizard's part: the backups
 	/// found in a folder, and a letter choice for each drive of the one selected.
 	/// </summary>
-	class Program
+	public class Program
 	{
 		[STAThread]
 		static void Main(string[] args)
