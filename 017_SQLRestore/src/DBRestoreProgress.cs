@@ -130,7 +130,7 @@ namespace SQLRestore
 			// Stamped before TimeElapsed is read so the logged duration matches the one reported
 			// afterwards.
 			finishTime = DateTimeEx.UtcNow;
-			LogMessage( string.Format( lsCurrentStatusCompleted01, string.Format( "{0:g}", this.TimeElapsed ).TrimEnd( '0' ) ) );
+			LogMessage( string.Format( lsCurrentStatusCompleted01, string.Format( "{0:g}", this.TimeElapsed ) ) );
 			a.Detail = this;
 		}
 

@@ -26,6 +26,16 @@ namespace WelmeVio.IO
 		}
 
 		/// <summary>
+		/// The path with a network drive's letter replaced by the share it is mapped to, e.g.
+		/// \\nas\backup\sql for Z:\sql; other paths are returned as they are.
+		/// </summary>
+		public static string GetUNCPathFromMappedDrive(string path)
+		{
+			string share = path.Length >= 2 && path[1] == ':' ? Drive.GetDriveRemoteName(path[0]) : "";
+			return share == "" ? path : share + path.Substring(2);
+		}
+
+		/// <summary>
 		/// The name without the characters a Windows file name may not hold.
 		/// </summary>
 		public static string SanitizePath(string name)

@@ -1,0 +1,8 @@
+namespace SQLRestore.Images
+{
+	public enum ResultType
+	{
+		Normal,
+		Warning
+	}
+}

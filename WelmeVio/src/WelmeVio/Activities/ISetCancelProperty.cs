@@ -1,0 +1,8 @@
+namespace WelmeVio.Activities
+{
+	public interface ISetCancelProperty
+	{
+		bool Cancelled { set; }
+		bool CancelAcknowledged { set; }
+	}
+}

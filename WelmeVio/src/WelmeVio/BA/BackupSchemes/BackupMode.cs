@@ -1,0 +1,7 @@
+namespace WelmeVio.BA.BackupSchemes
+{
+	public enum BackupMode
+	{
+		Backup
+	}
+}

@@ -1,0 +1,9 @@
+namespace WelmeVio.DB
+{
+	public enum RestoreType
+	{
+		DatabaseRecovery,
+		MasterDatabaseRecovery,
+		PointInTimeRestore
+	}
+}
