@@ -70,6 +70,8 @@ namespace Tests.SQLRestore
 			container.ActionComplete += (sender, e) => { results = e; done.Set(); };
 			action(container, database);
 			Assert.True(done.WaitOne(30000));
+			// The action's lock is released just after the event.
+			Assert.True(SpinWait.SpinUntil(() => !container.ActionInProgress, 5000));
 			return results;
 		}
 
