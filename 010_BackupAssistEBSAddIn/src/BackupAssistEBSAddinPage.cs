@@ -253,7 +253,7 @@ namespace BackupAssistEBSAddIn
 			// The launcher path comes from the installation path in the preferences.
 			// Icon.ExtractAssociatedIcon throws if the file is not there, so the executable must
 			// exist when the tasks are built.
-			string backupAssistLauncherPath = Path.Combine(BasicPreferences.GetInstance().InstallationPath, "backupassist.exe");
+			string backupAssistLauncherPath = Path.Combine(BasicPreferences.GetInstance().InstallationPath, "BackupAssist.exe");
 			ProcessTask<EBSBackupJob> launchConsoleTask = new ProcessTask<EBSBackupJob>(lsLaunchConsole, backupAssistLauncherPath);
 			launchConsoleTask.ConditionProvider = ConvertToLaunchConsoleTaskCondition;
 			launchConsoleTask.Icon = Icon.ExtractAssociatedIcon(backupAssistLauncherPath);

@@ -5,6 +5,8 @@ namespace WelmeVio.Windows.Forms
 {
 	public static class HelpFile
 	{
+		public static string HelpFilePath { get { return System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "BackupAssist.chm"); } }
+
 		public static void DisplayTopic(IWin32Window owner, string topic)
 		{
 			MessageBox.Show(owner, "Help topic: " + topic, "Help");

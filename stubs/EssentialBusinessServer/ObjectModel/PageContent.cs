@@ -98,7 +98,7 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 			list.Groups.Clear();
 			groupPanel.Controls.Clear();
 			foreach (IGrouping<string, Tuple<T, ListGroup<T>>> group in objects.Select(o => Tuple.Create(o, grouping == null ? null : grouping(o)))
-				.GroupBy(pair => pair.Item2 == null ? "" : pair.Item2.Name))
+				.GroupBy(pair => pair.Item2 == null ? "" : pair.Item2.Name).OrderBy(group => group.Key))
 			{
 				ListGroup<T> listGroup = group.First().Item2;
 				ListViewGroup viewGroup = new ListViewGroup(group.Key);
@@ -111,7 +111,7 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 				}
 				foreach (Tuple<T, ListGroup<T>> pair in group)
 				{
-					ListViewItem row = new ListViewItem(provider.DisplayNameOf(pair.Item1), listGroup == null ? null : viewGroup) { Tag = pair.Item1 };
+					ListViewItem row = new ListViewItem(columns[0].TextOf(pair.Item1), listGroup == null ? null : viewGroup) { Tag = pair.Item1, ToolTipText = provider.DisplayNameOf(pair.Item1) };
 					for (int i = 1; i < columns.Count; i++)
 						row.SubItems.Add(columns[i].TextOf(pair.Item1));
 					list.Items.Add(row);

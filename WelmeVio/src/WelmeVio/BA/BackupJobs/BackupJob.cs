@@ -49,6 +49,15 @@ namespace WelmeVio.BA.BackupJobs
 			return job;
 		}
 
+		internal static List<BackupJob> LoadAll()
+		{
+			List<BackupJob> jobs = new List<BackupJob>();
+			foreach (string file in Directory.GetFiles(ProductData.Folder("Jobs"), "*.job"))
+				jobs.Add(Load(Path.GetFileNameWithoutExtension(file)));
+			jobs.Sort((a, b) => string.CompareOrdinal(a.Id, b.Id));
+			return jobs;
+		}
+
 		internal void Save()
 		{
 			List<string> lines = new List<string> { "Name=" + Name };

@@ -33,6 +33,8 @@ namespace WelmeVio.BA.BackupJobs
 
 		protected override string SettingsKey { get { return "Execution." + executionKey; } }
 
+		public string ExecutionKey { get { return executionKey; } }
+
 		public BackupExecutionStatus CurrentStatus { get { return currentStatus; } set { currentStatus = value; } }
 
 		public BackupEngine BackupEngine { get { return backupEngine; } set { backupEngine = value; } }

@@ -10,6 +10,7 @@ namespace WelmeVio.BA.Daemons
 		public static void SetupRemotingAsClientWithChannels()
 		{
 			RemotingConfigurationEx.RegisterIpcClientChannel();
+			RemotingConfigurationEx.RegisterTcpClientChannel();
 		}
 	}
 }

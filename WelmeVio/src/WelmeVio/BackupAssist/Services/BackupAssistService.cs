@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Channels.Tcp;
 using WelmeVio.BA.Daemons.Core;
 using WelmeVio.Commands.Remoting;
 using WelmeVio.Daemons.Settings;
@@ -22,6 +23,7 @@ namespace WelmeVio.BackupAssist.Services
 		private BADaemon backupDaemon;
 		private DaemonCommandServer server;
 		private IpcServerChannel channel;
+		private TcpServerChannel tcpChannel;
 		private bool killed;
 
 		private BackupAssistService(IStoppableService host)
@@ -45,8 +47,12 @@ namespace WelmeVio.BackupAssist.Services
 
 			channel = new IpcServerChannel("ipc server", IpcConnectionSpecification.PortName);
 			ChannelServices.RegisterChannel(channel, false);
+			// The consoles of other machines reach the service over TCP, here on this machine only.
+			tcpChannel = new TcpServerChannel(new System.Collections.Hashtable { { "name", "tcp server" }, { "port", RemotingSettings.TcpPort }, { "bindTo", "127.0.0.1" } }, null);
+			ChannelServices.RegisterChannel(tcpChannel, false);
 			RemotingServices.Marshal(server, IpcConnectionSpecification.ObjectUri);
-			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service started, serving " + new IpcConnectionSpecification().Url);
+			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service started, serving " + new IpcConnectionSpecification().Url
+				+ " and " + new TcpConnectionSpecification("127.0.0.1", RemotingSettings.TcpPort).Url);
 		}
 
 		/// <summary>
@@ -63,6 +69,8 @@ namespace WelmeVio.BackupAssist.Services
 			RemotingServices.Disconnect(server);
 			channel.StopListening(null);
 			ChannelServices.UnregisterChannel(channel);
+			tcpChannel.StopListening(null);
+			ChannelServices.UnregisterChannel(tcpChannel);
 			EventLog.LogEvent(EventLevel.Information, "BackupAssistService", "Service stopped");
 			loggingDaemon.Kill();
 			settingsDaemon.Kill();

@@ -5,8 +5,16 @@ namespace WelmeVio.Commands.Remoting
 	/// </summary>
 	public class IpcConnectionSpecification : IRemoteConnectionSpecification
 	{
-		public const string PortName = "BackupAssist";
 		public const string ObjectUri = "Commands";
+
+		public static string PortName
+		{
+			get
+			{
+				RemotingSettings.Read();
+				return RemotingSettings.IpcPortName;
+			}
+		}
 
 		public string Url { get { return "ipc://" + PortName + "/" + ObjectUri; } }
 	}

@@ -1,5 +1,6 @@
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Channels.Tcp;
 
 namespace WelmeVio.Runtime.Remoting
 {
@@ -41,6 +42,17 @@ namespace WelmeVio.Runtime.Remoting
 		/// <summary>
 		/// Unregisters every channel this process registered.
 		/// </summary>
+		internal static void RegisterTcpClientChannel()
+		{
+			lock (typeof(RemotingConfigurationEx))
+			{
+				foreach (IChannel channel in ChannelServices.RegisteredChannels)
+					if (channel is TcpClientChannel)
+						return;
+				ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+			}
+		}
+
 		public static void CleanupChannels()
 		{
 			lock (typeof(RemotingConfigurationEx))

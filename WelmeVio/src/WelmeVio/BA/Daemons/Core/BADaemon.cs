@@ -29,6 +29,19 @@ namespace WelmeVio.BA.Daemons.Core
 			return BackupJob.Load(jobId);
 		}
 
+		public List<BackupJob> FetchJobs()
+		{
+			return BackupJob.LoadAll();
+		}
+
+		/// <summary>
+		/// The execution of the key as recorded, e.g. "1.3" (status New when it never ran).
+		/// </summary>
+		public BackupJobExecution FetchExecution(string executionKey)
+		{
+			return new BackupJobExecution(executionKey);
+		}
+
 		/// <summary>
 		/// Records the run (count and time) and starts its execution: saved New, the executor
 		/// BAExecutorWinApp.exe &lt;key&gt; started, then saved Pending with the executor's process id.
@@ -52,6 +65,18 @@ namespace WelmeVio.BA.Daemons.Core
 			execution.CurrentStatus = BackupExecutionStatus.Pending;
 			execution.SaveSettings();
 			return "Execution " + key + " of job " + stored.Name + " started";
+		}
+
+		public void UpdateIsEnabledOnRegisteredInstances(List<EBS.EBSServerInstance> instances)
+		{
+			EBS.BackupAssistEBSAddInServer.Instance.UpdateIsEnabledOnRegisteredInstances(instances);
+		}
+
+		public void SetLockDownTo(bool restrictToWhiteListedAddresses)
+		{
+			EBS.EBSRemotingAuthorizer.Instance.ReloadSettings();
+			EBS.EBSRemotingAuthorizer.Instance.RestrictToWhiteListedAddresses = restrictToWhiteListedAddresses;
+			EBS.EBSRemotingAuthorizer.Instance.SaveSettings();
 		}
 
 		public Hashtable LoadSettings(string key)

@@ -7,7 +7,7 @@ namespace WelmeVio.BA.Daemons.Core
 	/// </summary>
 	public class BADaemonCommandInvoker : RemoteCommandInvoker
 	{
-		public BADaemonCommandInvoker(IpcConnectionSpecification connection)
+		public BADaemonCommandInvoker(IRemoteConnectionSpecification connection)
 			: base(connection, RetrieveServerInvoker)
 		{
 		}

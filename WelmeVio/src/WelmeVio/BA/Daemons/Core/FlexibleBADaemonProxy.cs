@@ -11,7 +11,7 @@ namespace WelmeVio.BA.Daemons.Core
 		private readonly JobsProxy jobs;
 		private readonly ActivitiesProxy activities;
 
-		private FlexibleBADaemonProxy(ICommandInvoker invoker)
+		public FlexibleBADaemonProxy(ICommandInvoker invoker)
 		{
 			jobs = new JobsProxy(invoker);
 			activities = new ActivitiesProxy(invoker);

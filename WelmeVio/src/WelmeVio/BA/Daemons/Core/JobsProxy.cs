@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using WelmeVio.BA.BackupJobs;
 using WelmeVio.Commands.Remoting;
 
@@ -24,6 +25,16 @@ namespace WelmeVio.BA.Daemons.Core
 		/// <summary>
 		/// Records a run now of the job, which the service then starts.
 		/// </summary>
+		public List<BackupJob> FetchJobs()
+		{
+			return (List<BackupJob>)invoker.Invoke(FlexibleBADaemonProxy.Command("FetchJobs"));
+		}
+
+		public BackupJobExecution FetchExecution(string executionKey)
+		{
+			return (BackupJobExecution)invoker.Invoke(FlexibleBADaemonProxy.Command("FetchExecution", executionKey));
+		}
+
 		public void UpdateJobForRunNow(BackupJob job, DateTime runNowTime, out string statusMessage)
 		{
 			statusMessage = (string)invoker.Invoke(FlexibleBADaemonProxy.Command("UpdateJobForRunNow", job, runNowTime));

@@ -1,0 +1,11 @@
+namespace WelmeVio.BA.Images
+{
+	public enum MenuImagesType16
+	{
+		FirePublFolderIconColor,
+		Settings,
+		StatusBarDot,
+		LocationIcon,
+		FolderBig
+	}
+}

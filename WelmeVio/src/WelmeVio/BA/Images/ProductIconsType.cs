@@ -1,0 +1,7 @@
+namespace WelmeVio.BA.Images
+{
+	public enum ProductIconsType
+	{
+		BackupAssist
+	}
+}
