@@ -19,6 +19,10 @@ namespace Tests
 		/// Called on each window before it is answered, to fill it in.
 		/// </summary>
 		public Action<Form> Fill = delegate { };
+		/// <summary>
+		/// Windows it leaves alone.
+		/// </summary>
+		public readonly List<Form> Left = new List<Form>();
 		private readonly string[] buttons;
 		private readonly Thread thread;
 		private readonly List<Form> staying = new List<Form>();
@@ -50,7 +54,7 @@ namespace Tests
 				}
 				foreach (Form form in forms)
 				{
-					if (form == null || answered.Contains(form) || !form.IsHandleCreated || !form.Visible)
+					if (form == null || answered.Contains(form) || Left.Contains(form) || !form.IsHandleCreated || !form.Visible)
 						continue;
 					try
 					{

@@ -66,8 +66,14 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 				taskPanel.Controls.Add(button);
 			}
 			view.Controls.AddRange(new Control[] { list, groupPanel, taskPanel, detailBox });
-			provider.DataChanged += (sender, e) => list.BeginInvoke((Action)(() => Show(e.Objects)));
+			provider.DataChanged += (sender, e) =>
+			{
+				// Objects read while the view goes away are dropped.
+				if (list.IsHandleCreated && !list.IsDisposed)
+					try { list.BeginInvoke((Action)(() => Show(e.Objects))); } catch (InvalidOperationException) { }
+			};
 			list.HandleCreated += delegate { provider.Start(); };
+			view.Disposed += delegate { provider.Dispose(); };
 			ShowSelected();
 			return view;
 		}

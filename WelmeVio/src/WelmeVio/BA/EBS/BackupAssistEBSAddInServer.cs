@@ -32,6 +32,7 @@ namespace WelmeVio.BA.EBS
 
 		public void ReloadSettings()
 		{
+			registeredInstances = new List<EBSServerInstance>();
 			LoadSettings();
 		}
 

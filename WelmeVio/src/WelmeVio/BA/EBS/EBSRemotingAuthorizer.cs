@@ -35,6 +35,7 @@ namespace WelmeVio.BA.EBS
 
 		public void ReloadSettings()
 		{
+			restrictToWhiteListedAddresses = false;
 			LoadSettings();
 		}
 	}
