@@ -80,9 +80,7 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 
 		private void DrawCell(object sender, DrawListViewSubItemEventArgs e)
 		{
-			T item = (T)e.Item.Tag;
-			Icon icon = e.ColumnIndex == 0 ? columns[0].IconProvider == null ? provider.IconOf(item) : columns[0].IconProvider(item)
-				: columns[e.ColumnIndex].IconProvider == null ? null : columns[e.ColumnIndex].IconProvider(item);
+			Icon icon = (Icon)e.SubItem.Tag;
 			e.DrawBackground();
 			if (e.Item.Selected)
 				e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
@@ -120,6 +118,9 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 					ListViewItem row = new ListViewItem(columns[0].TextOf(pair.Item1), listGroup == null ? null : viewGroup) { Tag = pair.Item1, ToolTipText = provider.DisplayNameOf(pair.Item1) };
 					for (int i = 1; i < columns.Count; i++)
 						row.SubItems.Add(columns[i].TextOf(pair.Item1));
+					// The icons are made once a reading, not on each paint.
+					for (int i = 0; i < columns.Count; i++)
+						row.SubItems[i].Tag = columns[i].IconProvider != null ? columns[i].IconProvider(pair.Item1) : i == 0 ? provider.IconOf(pair.Item1) : null;
 					list.Items.Add(row);
 					if (provider.IdOf(pair.Item1) == selectedId)
 						row.Selected = true;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using WelmeVio.Activities;
 using WelmeVio.BA.Activities.Controls;
+using WelmeVio.BA.BackupJobs;
 using WelmeVio.BA.EBS;
 
 namespace WelmeVio.Forms
@@ -62,8 +63,8 @@ namespace WelmeVio.Forms
 				execution.Start();
 				return true;
 			}
-			if (job != null && job.LastResultStatus != "Not run yet")
-				execution.End(job.LastResultStatus == "Completed" ? ActivityStatus.Completed : ActivityStatus.Failed);
+			if (job != null && job.IsLastReportAvailable)
+				execution.End(job.LastResultStatus == BackupExecutionStatus.Completed.ToString() ? ActivityStatus.Completed : ActivityStatus.Failed);
 			timer.Stop();
 			return false;
 		}

@@ -16,6 +16,8 @@ namespace WelmeVio.Commands.Remoting
 			}
 		}
 
-		public string Url { get { return "ipc://" + PortName + "/" + ObjectUri; } }
+		private readonly string portName = PortName;
+
+		public string Url { get { return "ipc://" + portName + "/" + ObjectUri; } }
 	}
 }

@@ -10,8 +10,11 @@ namespace WelmeVio.Commands.Remoting
 	/// </summary>
 	public static class RemotingSettings
 	{
-		[StaticSetting] public static string IpcPortName = "BackupAssist";
-		[StaticSetting] public static int TcpPort = 31200;
+		private const string DefaultIpcPortName = "BackupAssist";
+		private const int DefaultTcpPort = 31200;
+
+		[StaticSetting] public static string IpcPortName = DefaultIpcPortName;
+		[StaticSetting] public static int TcpPort = DefaultTcpPort;
 
 		/// <summary>
 		/// Reads them from the store's file itself, since the server cannot be asked before it is found.
@@ -19,8 +22,8 @@ namespace WelmeVio.Commands.Remoting
 		internal static void Read()
 		{
 			Hashtable values = SettingsCommandDaemon.Read(typeof(RemotingSettings).FullName);
-			IpcPortName = values != null && values.ContainsKey("IpcPortName") ? (string)values["IpcPortName"] : "BackupAssist";
-			TcpPort = values != null && values.ContainsKey("TcpPort") ? (int)values["TcpPort"] : 31200;
+			IpcPortName = values != null && values.ContainsKey("IpcPortName") ? (string)values["IpcPortName"] : DefaultIpcPortName;
+			TcpPort = values != null && values.ContainsKey("TcpPort") ? (int)values["TcpPort"] : DefaultTcpPort;
 		}
 	}
 }
