@@ -1,14 +1,13 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
-using System.Runtime.Serialization.Formatters.Binary;
 
 using WelmeVio;
 using WelmeVio.Activities;
 using WelmeVio.BA.ServiceProcess;
+using WelmeVio.Daemons.Settings;
 using WelmeVio.Globalization;
 using WelmeVio.Logging;
 
@@ -102,9 +101,7 @@ namespace UpgraderV3
                 string key = Path.GetFileNameWithoutExtension(file);
                 try
                 {
-                    using (Stream stream = File.OpenRead(file))
-                        if (!(new BinaryFormatter().Deserialize(stream) is Hashtable))
-                            throw new InvalidDataException();
+                    SettingsCommandDaemon.ReadFile(file);
                 }
                 catch (Exception)
                 {

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 
 namespace WelmeVio.BackupAssist.Setup
 {
@@ -31,7 +29,7 @@ namespace WelmeVio.BackupAssist.Setup
 				try
 				{
 					foreach (string file in Directory.GetFiles(finder.SettingsFolder, "*.settings"))
-						Read(file);
+						Daemons.Settings.SettingsCommandDaemon.ReadFile(file);
 					return true;
 				}
 				catch (Exception)
@@ -47,7 +45,7 @@ namespace WelmeVio.BackupAssist.Setup
 		public void PerformUpgrade()
 		{
 			foreach (string file in Directory.GetFiles(finder.SettingsFolder, "*.settings"))
-				Daemons.Settings.SettingsCommandDaemon.Write(Path.GetFileNameWithoutExtension(file), Read(file));
+				Daemons.Settings.SettingsCommandDaemon.Write(Path.GetFileNameWithoutExtension(file), Daemons.Settings.SettingsCommandDaemon.ReadFile(file));
 			if (Directory.Exists(finder.JobsFolder))
 				foreach (string job in Directory.GetFiles(finder.JobsFolder, "*.job"))
 					File.Copy(job, Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job)), true);
@@ -57,12 +55,6 @@ namespace WelmeVio.BackupAssist.Setup
 		{
 			get { return registry.GetValue("V4SettingsMigrated") == "true"; }
 			set { registry.SetValue("V4SettingsMigrated", value ? "true" : "false"); }
-		}
-
-		private static Hashtable Read(string file)
-		{
-			using (Stream stream = File.OpenRead(file))
-				return (Hashtable)new BinaryFormatter().Deserialize(stream);
 		}
 	}
 }

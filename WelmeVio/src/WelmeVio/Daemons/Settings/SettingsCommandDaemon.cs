@@ -30,8 +30,14 @@ namespace WelmeVio.Daemons.Settings
 		internal static Hashtable Read(string key)
 		{
 			string file = FileOf(key);
-			if (!File.Exists(file))
-				return null;
+			return File.Exists(file) ? ReadFile(file) : null;
+		}
+
+		/// <summary>
+		/// The values of a file in the store's form; throws when it holds none.
+		/// </summary>
+		public static Hashtable ReadFile(string file)
+		{
 			using (Stream stream = File.OpenRead(file))
 				return (Hashtable)new BinaryFormatter().Deserialize(stream);
 		}
