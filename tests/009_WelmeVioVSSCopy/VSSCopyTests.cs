@@ -119,6 +119,11 @@ namespace Tests.VSSCopy
 			Run("-b", In("", "selections.bks"), src, In("selected", ""));
 			Assert.True(File.Exists(In("selected", "sub/b.txt")));
 			Assert.False(File.Exists(In("selected", "a.txt")));
+			Directory.CreateDirectory(Path.Combine(root.Path, "Windows"));
+			File.WriteAllText(Path.Combine(root.Path, "Windows", "Drives.txt"), "E: " + root.Path);
+			File.WriteAllText(In("", "selections.bks"), "E:\\src\\a.txt\n");
+			Run("-b", In("", "selections.bks"), "E:\\src", In("rooted", ""));
+			Assert.Equal(new[] { "a.txt" }, Directory.GetFiles(In("rooted", ""), "*", SearchOption.AllDirectories).Select(Path.GetFileName));
 
 			Directory.CreateDirectory(Path.Combine(root.Path, "VSS"));
 			File.WriteAllText(Path.Combine(root.Path, "VSS", "Writers.xml"), "<Writers><Writer id='a65faa63-5ea8-4ebc-9dbd-a0c4db26912a' name='SqlServerWriter'/></Writers>");
@@ -168,11 +173,27 @@ namespace Tests.VSSCopy
 			Assert.StartsWith("Error: The source " + In("", "missing"), Run(In("", "missing"), dst));
 			Assert.Equal(0, exitCode);
 
-			Directory.CreateDirectory(dst);
-			File.WriteAllText(In("dst", "sub"), "a file where a folder goes");
-			string output = Run(src, dst);
-			Assert.Contains("Error: ", output);
-			Assert.Equal("one", File.ReadAllText(In("dst", "a.txt")));
+			// A folder that cannot be created (the path grows too long) is reported; its siblings are copied.
+			string deep = dst, tooLong = new string('a', 250);
+			while (deep.Length < 3900)
+				deep = Path.Combine(deep, new string('d', 200));
+			Directory.CreateDirectory(In("src", tooLong));
+			Assert.StartsWith("Error: Cannot create " + Path.Combine(deep, tooLong), Run(src, deep));
+			Assert.Equal("two", File.ReadAllText(Path.Combine(deep, "sub", "b.txt")));
+		}
+
+		[Fact]
+		public void AnEntryOfTheOtherKindIsReplacedByTheSourcesWithOrWithoutDelete()
+		{
+			foreach (string delete in new[] { "-v", "-d" })
+			{
+				Directory.CreateDirectory(In("dst", "a.txt/inner"));
+				File.WriteAllText(In("dst", "sub"), "a file where a folder goes");
+				Assert.DoesNotContain("Error", Run(delete, src, dst));
+				Assert.Equal("one", File.ReadAllText(In("dst", "a.txt")));
+				Assert.Equal("two", File.ReadAllText(In("dst", "sub/b.txt")));
+				Directory.Delete(dst, true);
+			}
 		}
 
 		[Fact]

@@ -64,14 +64,15 @@ namespace WelmeVio.Replicator
 		}
 
 		/// <summary>
-		/// The .bks file selects a path a line, absolute or under the source root.
+		/// The .bks file selects a path a line, absolute (a Windows path read through the drive map)
+		/// or under the source root.
 		/// </summary>
 		private List<string> ReadSelections(string file)
 		{
 			List<string> paths = new List<string>();
 			foreach (string line in File.ReadAllLines(file))
 				if (line.Trim().Length > 0)
-					paths.Add(Path.GetFullPath(Path.Combine(source, line.Trim())).TrimEnd(Path.DirectorySeparatorChar));
+					paths.Add(Path.GetFullPath(Path.Combine(source, new TraverserPath(line.Trim()).FullPath)).TrimEnd(Path.DirectorySeparatorChar));
 			return paths;
 		}
 
@@ -102,8 +103,16 @@ namespace WelmeVio.Replicator
 		{
 			string from = Path.Combine(source, relative);
 			string to = Path.Combine(destination, relative);
-			if (Selected(from) && !Directory.Exists(to))
-				Act("Create directory " + to, delegate { Directory.CreateDirectory(to); });
+			try
+			{
+				if (Selected(from) && !Directory.Exists(to))
+					Act("Create directory " + to, delegate { Replace(to); Directory.CreateDirectory(to); });
+			}
+			catch (Exception ex)
+			{
+				Error("Cannot create " + to + ": " + ex.Message);
+				return;
+			}
 			string[] files, folders;
 			try
 			{
@@ -182,17 +191,21 @@ namespace WelmeVio.Replicator
 		}
 
 		/// <summary>
-		/// Clears the way for a new file; a hard link is replaced, never written through.
+		/// Clears the way for a new file or folder, whatever kind of entry stands there; a hard link
+		/// is replaced, never written through, and a linked folder is unlinked, never emptied.
 		/// </summary>
 		private static void Replace(string file)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			if (File.Exists(file))
+			if (Directory.Exists(file))
+				Directory.Delete(file, (File.GetAttributes(file) & FileAttributes.ReparsePoint) == 0);
+			else if (File.Exists(file))
 				File.Delete(file);
 		}
 
 		/// <summary>
-		/// Deletes what the destination holds and the source lacks, below the destination only.
+		/// Deletes what the destination holds and the source lacks or holds as another kind, below the
+		/// destination only.
 		/// </summary>
 		private void DeleteExtra(string relative)
 		{
@@ -206,7 +219,7 @@ namespace WelmeVio.Replicator
 				{
 					if (isFolder && Directory.Exists(from))
 						DeleteExtra(name);
-					else if (isFolder && !File.Exists(from))
+					else if (isFolder)
 						Act("Delete " + entry, delegate { Directory.Delete(entry, true); });
 					else if (!isFolder && !File.Exists(from))
 						Act("Delete " + entry, delegate { if (Directory.Exists(entry)) Directory.Delete(entry); else File.Delete(entry); });
