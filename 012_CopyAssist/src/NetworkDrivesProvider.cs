@@ -68,7 +68,7 @@ namespace CopyAssist
             if (GlobalNetworkPathList == null)
                 GlobalNetworkPathList = new NetworkPath[0];
 
-            foreach (string uncDrive in Environment.GetLogicalDrives())
+            foreach (string uncDrive in Drive.GetLogicalDrives())
             {
                 if (Drive.GetDriveType(uncDrive) == DriveType.DRIVE_REMOTE)
                 {

@@ -143,7 +143,7 @@ namespace CopyAssist.CopyAssistProgress
 			ulong size = (ulong)source.Length;
 			bool exists = File.Exists(to);
 			bool copy = !exists
-				|| (overwritingOptions == OverwritingOptions.AddNewCopyUpdatedFilesOnly && source.LastWriteTimeUtc > File.GetLastWriteTimeUtc(to))
+				|| (overwritingOptions == OverwritingOptions.AddNewCopyUpdatedFilesOnly && source.LastWriteTimeUtc > File.GetLastWriteTimeUtc(to) && !Identical(source, new FileInfo(to)))
 				|| (overwritingOptions == OverwritingOptions.Mirror && !Identical(source, new FileInfo(to)));
 			if (!copy)
 			{
@@ -151,10 +151,13 @@ namespace CopyAssist.CopyAssistProgress
 				Log("Skipped " + from + ", " + to + " is kept");
 				return;
 			}
+			// Copied beside the destination's file and moved into place when complete, so a cancel
+			// or a failure leaves the old copy as it was.
+			string temporary = to + "." + Guid.NewGuid().ToString("N");
 			try
 			{
 				using (FileStream input = source.OpenRead())
-				using (FileStream output = File.Create(to))
+				using (FileStream output = File.Create(temporary))
 				{
 					byte[] buffer = new byte[ChunkSize];
 					int read;
@@ -162,16 +165,20 @@ namespace CopyAssist.CopyAssistProgress
 					{
 						output.Write(buffer, 0, read);
 						progress.UpdateBytesCopiedCurrentFile((ulong)read);
+						progress.Progress(activity, from);
 						if (progress.Cancelled)
 							break;
 					}
 				}
 				if (progress.Cancelled)
 				{
-					File.Delete(to);
+					File.Delete(temporary);
 					progress.UpdateFileNotCopied(size);
 					return;
 				}
+				if (exists)
+					File.Delete(to);
+				File.Move(temporary, to);
 				File.SetLastWriteTimeUtc(to, source.LastWriteTimeUtc);
 				if (takeOwnership)
 					Ownership.Take(to);
@@ -180,6 +187,8 @@ namespace CopyAssist.CopyAssistProgress
 			}
 			catch (Exception ex)
 			{
+				if (File.Exists(temporary))
+					File.Delete(temporary);
 				progress.UpdateFileNotCopied(size);
 				Error("Could not copy " + from + ": " + ex.Message);
 			}
