@@ -215,7 +215,7 @@ namespace WelmeVio.RSM
                 }
                 temp.NavigateToNextSibling();
             }
-            while (!temp.isFreePool() && firstGuid != temp.CurrentGuid);
+            while (firstGuid != temp.CurrentGuid);
             this.LogError( ErrorLevel.LEVEL_2, LogCategory.FailedToFindFreeMediaPool,FailedToFindFreeMediaPoolText);
 
             return String.Empty;

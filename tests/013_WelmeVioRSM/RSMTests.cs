@@ -14,7 +14,7 @@ namespace Tests.RSM
 	/// <summary>
 	/// Runs the library on the NTMS stand-in's database tests/013_WelmeVioRSM/ntms.xml: a tape
 	/// library (drive 0 holds tape Monday of BackupAssist\LTO Ultrium, drive 1 is not present), an
-	/// optical and a disabled DLT library, and the pools Free (LTO Ultrium, DLT), Import, BackupAssist.
+	/// optical and a disabled DLT library, and the pools Import, Free (LTO Ultrium, DLT), BackupAssist.
 	/// </summary>
 	public class RSMTests : IDisposable
 	{
@@ -100,7 +100,10 @@ namespace Tests.RSM
 		[Fact]
 		public void NavigatesPoolsAndListsTheirTapes()
 		{
+			// The free pool is not the first: it is found among the top-level pools wherever it stands.
 			MediaPoolNavigator navigator = new MediaPoolNavigator();
+			Assert.Equal("Import", navigator.FullName);
+			Assert.True(navigator.NavigateToNextSibling());
 			Assert.Equal("Free", navigator.FullName);
 			Assert.True(navigator.NavigateToFirstChild());
 			Assert.Equal(@"Free\LTO Ultrium", navigator.FullName);
@@ -111,6 +114,7 @@ namespace Tests.RSM
 			Assert.True(navigator.NavigateToNextSibling());
 			Assert.Equal(@"Free\LTO Ultrium", navigator.FullName);
 			Assert.True(navigator.NavigateToParent());
+			Assert.True(navigator.NavigateToPreviousSibling());
 			Assert.True(navigator.NavigateToPreviousSibling());
 			Assert.Equal("BackupAssist", navigator.FullName);
 			Assert.Equal(new[] { "LTO Ultrium", "DLT" }, MediaPoolNavigator.GetMediaPoolList());
