@@ -364,6 +364,10 @@ namespace SQLRestore
 			}
 			this.locked = true;
 			this.OnActionBegin(pair.DatabaseName);
+			string step = string.Format(lsBackupDatabase01, pair.DatabaseName);
+			ActivityCollection activity = (ActivityCollection)this.Activities[pair.InstanceName + pair.DatabaseName];
+			this.Progress.StartDB(activity, step);
+			activity[step].Start();
 			// Shares are set up on the calling thread before the worker starts, so the pair
 			// already holds its maps when it runs.
 			this.SetupSharesForPair(pair);
@@ -381,6 +385,7 @@ namespace SQLRestore
 				return;
 			}
 			bool result = pair.Backup(this.auth);
+			this.OnBackupForRevertingChanges(pair, result ? ActivityStatus.Completed : ActivityStatus.Failed);
 			string message = pair.ResultMessage;
 			e.Result = new ActionResults(pair, result, message);
 		}
@@ -555,11 +560,14 @@ namespace SQLRestore
 			}
 		}
 
+		/// <summary>
+		/// The next action logs into a new record, so a finished row keeps the log it had.
+		/// </summary>
 		private void ClearLog()
 		{
 			lock (this.useActivityLock)
 			{
-				this.Progress.ClearLog();
+				this.progress = new DBRestoreProgress();
 			}
 		}
 

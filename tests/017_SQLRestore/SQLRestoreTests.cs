@@ -83,9 +83,16 @@ namespace Tests.SQLRestore
 			return file;
 		}
 
-		private ActivityStatus[] Steps()
+		private ActivityStatus[] Steps(string database = "Sales")
 		{
-			return ((ActivityCollection)container.Activities[serverName + "Sales"]).Cast<Activity>().Select(a => a.Status).ToArray();
+			return ((ActivityCollection)container.Activities[serverName + database]).Cast<Activity>().Select(a => a.Status).ToArray();
+		}
+
+		// The log of the database's row, as the activity monitor shows it.
+		private string Log(string database = "Sales")
+		{
+			object progress = container.Activities[serverName + database].Detail;
+			return (string)progress.GetType().GetProperty("Log").GetValue(progress);
 		}
 
 		[Fact]
@@ -131,17 +138,12 @@ namespace Tests.SQLRestore
 			Backup("Full", "20200101", "v0");
 			Backup("Full", "20200102", "v2");
 			Backup("Log", "20200103", "v3");
-			string log = null;
-			((MSSqlDb)container.SqlDb).FileRestoreCompleted += (sender, e) =>
-			{
-				object progress = container.Activities[serverName + "Sales"].Detail;
-				log = (string)progress.GetType().GetProperty("Log").GetValue(progress);
-			};
 			ActionResults results = Run(SQLRestoreExample.Program.Restore, "Sales");
 
+			// The finished row keeps its log.
 			Assert.True(results.Success, results.Database.Condition.AdditionalInfo);
-			Assert.Contains("Restoring " + backups + "/" + serverName + "/Sales_20200103000000_Log.bak to Sales", log);
-			Assert.Contains("RESTORE LOG successfully processed", log);
+			Assert.Contains("Restoring " + backups + "/" + serverName + "/Sales_20200103000000_Log.bak to Sales", Log());
+			Assert.Contains("RESTORE LOG successfully processed", Log());
 			Assert.Equal("v3", File.ReadAllText(Path.Combine(data, "Sales.mdf")));
 			Assert.False(File.Exists(Path.Combine(data, "Sales.state")));
 			Assert.Equal(new[] { ActivityStatus.Completed, ActivityStatus.Completed, ActivityStatus.Completed, ActivityStatus.Skipped }, Steps());
@@ -168,14 +170,22 @@ namespace Tests.SQLRestore
 		}
 
 		[Fact]
-		public void BacksUpADatabaseIntoTheSearchFolder()
+		public void BacksUpADatabaseIntoTheSearchFolderWithItsProgress()
 		{
+			// While the server reports, the row and its backup step run.
+			ActivityStatus[] running = null;
+			((MSSqlDb)container.SqlDb).SqlMessage += (sender, e) => running = running ?? new[] { container.Activities[serverName + "Sales"].Status }.Concat(Steps()).ToArray();
 			Assert.True(Run(SQLRestoreExample.Program.Backup, "Sales").Success);
+			Assert.Equal(new[] { ActivityStatus.Running, ActivityStatus.Running, ActivityStatus.NotStarted }, running);
+			Assert.Equal(new[] { ActivityStatus.Completed, ActivityStatus.Skipped }, Steps());
+			Assert.Equal(ActivityStatus.Completed, container.Activities[serverName + "Sales"].Status);
+			Assert.Contains("BACKUP DATABASE successfully processed", Log());
 			BackupFileSpecification backup = BackupFileSpecification.FindAll(new[] { backups }).Single();
 			Assert.Equal(serverName, backup.Server);
 			Assert.Equal("Full", backup.Kind);
 			Assert.Equal("SQLSERVER BACKUP Sales\nv1", File.ReadAllText(backup.BackupFilename));
 			Assert.False(Run(SQLRestoreExample.Program.Backup, "Missing").Success);
+			Assert.Equal(new[] { ActivityStatus.Failed, ActivityStatus.Skipped }, Steps("Missing"));
 		}
 
 		[Fact]

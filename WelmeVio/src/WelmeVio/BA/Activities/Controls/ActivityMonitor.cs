@@ -6,8 +6,8 @@ using WelmeVio.Activities;
 namespace WelmeVio.BA.Activities.Controls
 {
 	/// <summary>
-	/// Follows an activity collection: a row per activity with its status, and under them the
-	/// detail of the latest started one, in the view its ActivityDetailDisplay names. It reads the
+	/// Follows an activity collection: a row per activity with its status, the steps of a row
+	/// indented under it, and under them the detail of the latest started row, in the view its ActivityDetailDisplay names. It reads the
 	/// activities twice a second, so they may change on any thread.
 	/// </summary>
 	public class ActivityMonitor : UserControl
@@ -43,15 +43,23 @@ namespace WelmeVio.BA.Activities.Controls
 
 		private void Refresh(ActivityCollection collection)
 		{
-			List<Activity> all = new List<Activity>(collection);
+			// Each row, and its steps indented under it.
+			List<Activity> rows = new List<Activity>(collection), all = new List<Activity>();
+			foreach (Activity row in rows)
+			{
+				all.Add(row);
+				if (row is ActivityCollection)
+					all.AddRange((ActivityCollection)row);
+			}
 			while (list.Items.Count < all.Count)
 				list.Items.Add(new ListViewItem(new[] { "", "" }));
 			Activity latest = null;
 			for (int i = 0; i < all.Count; i++)
 			{
-				list.Items[i].SubItems[0].Text = all[i].Description;
+				bool step = !rows.Contains(all[i]);
+				list.Items[i].SubItems[0].Text = (step ? "    " : "") + all[i].Description;
 				list.Items[i].SubItems[1].Text = all[i].Status.ToString();
-				if (all[i].Status != ActivityStatus.NotStarted)
+				if (!step && all[i].Status != ActivityStatus.NotStarted)
 					latest = all[i];
 			}
 			if (latest != null && latest.Detail != null)
