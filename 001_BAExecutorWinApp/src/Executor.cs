@@ -1,14 +1,17 @@
 using System;
 using System.Threading;
 using System.Windows.Forms;
+using WelmeVio.Activities;
 using WelmeVio.BA.BackupJobs;
+using WelmeVio.BA.Daemons.Core;
 using WelmeVio.Logging;
 
 namespace BAExecutorWinApp
 {
 	/// <summary>
-	/// Runs an execution's backup engine on a worker thread, saving its status as it goes, and
-	/// tells the owner form on its own thread when it is done.
+	/// Runs an execution's backup engine on a worker thread, saving its status as it goes and
+	/// reporting its progress to the service as the activity of the execution's key, and tells the
+	/// owner form on its own thread when it is done.
 	/// </summary>
 	public class Executor
 	{
@@ -44,7 +47,10 @@ namespace BAExecutorWinApp
 			bool succeeded = false;
 			try
 			{
-				succeeded = execution.BackupEngine.Run();
+				ServerSideActivity activity = FlexibleBADaemonProxy.Instance.Activities.CreateServerSideActivity(execution.ExecutionKey, "Execution " + execution.ExecutionKey);
+				activity.Start();
+				succeeded = execution.BackupEngine.Run(activity);
+				activity.End(succeeded ? ActivityStatus.Completed : ActivityStatus.Failed);
 			}
 			catch (Exception ex)
 			{

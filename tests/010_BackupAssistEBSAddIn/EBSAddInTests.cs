@@ -112,14 +112,23 @@ namespace Tests.EBSAddIn
 		private string[] Rows(Func<string[], bool> expected)
 		{
 			string[] rows = null;
-			for (DateTime end = DateTime.Now.AddSeconds(25); DateTime.Now < end; Thread.Sleep(50))
-			{
-				Application.DoEvents();
-				rows = List.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(s => s.Text))).ToArray();
-				if (expected(rows))
-					break;
-			}
+			Pump(() => expected(rows = List.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(s => s.Text))).ToArray()));
 			return rows;
+		}
+
+		private static void Pump(Func<bool> done)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(25); DateTime.Now < end && !done(); Thread.Sleep(50))
+				Application.DoEvents();
+		}
+
+		/// <summary>
+		/// The monitor's rows with their status, and the detail.
+		/// </summary>
+		private static string[] Monitored(Form monitor)
+		{
+			return Descendants(monitor).OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text.Trim() + " " + i.SubItems[1].Text)
+				.Concat(Descendants(monitor).OfType<Label>().Select(l => l.Text)).ToArray();
 		}
 
 		private void Select(string jobName)
@@ -161,15 +170,35 @@ namespace Tests.EBSAddIn
 		[Fact]
 		public void RunsAJobNowMonitorsARunningOneShowsTheReportAndLaunchesTheConsole()
 		{
+			// Nightly's second source holds a pipe: its copy waits until the test writes into it.
+			string slow = Directory.CreateDirectory(Path.Combine(management.DataRoot, "slow")).FullName;
+			Mono.Unix.Native.Syscall.mkfifo(Path.Combine(slow, "pipe"), Mono.Unix.Native.FilePermissions.DEFFILEMODE);
+			File.AppendAllText(Path.Combine(management.DataRoot, "Jobs", "1.job"), "Source=" + slow + "\n");
 			ShowConsole();
 			Rows(r => r.Length == 3);
 			using (WindowWatcher watcher = new WindowWatcher("Run now", "Close"))
 			{
 				watcher.Left.Add(console);
 				string report = null;
-				watcher.Fill = form => report = report ?? Descendants(form).OfType<TextBox>().Select(t => t.Text).FirstOrDefault();
+				string[] running = null, ended = null;
+				watcher.Fill = form =>
+				{
+					report = report ?? Descendants(form).OfType<TextBox>().Select(t => t.Text).FirstOrDefault();
+					if (!form.Text.StartsWith("Nightly on "))
+						return;
+					Pump(() => (running = Monitored(form)).Contains(slow + " Running"));
+					File.WriteAllText(Path.Combine(slow, "pipe"), "");
+					Pump(() => (ended = Monitored(form)).Contains(form.Text + " Succeeded"));
+				};
 				Select("Nightly");
 				Task("Run job now").PerformClick();
+				Rows(r => r.Contains("Nightly | Not run yet | Running"));
+				Select("Nightly");
+				Task("Monitor running job").PerformClick();
+				Assert.Equal(new[] { "Nightly on " + Environment.MachineName + " Running", source + " Succeeded", slow + " Running",
+					"Copy " + source + "/f.txt to " + management.DataRoot + "/a/source/f.txt; files copied: 1" }, running);
+				Assert.Equal(new[] { "Nightly on " + Environment.MachineName + " Succeeded", source + " Succeeded", slow + " Succeeded",
+					"Copy " + slow + "/pipe to " + management.DataRoot + "/a/slow/pipe; files copied: 2" }, ended);
 				Assert.Equal("Nightly | Completed | Idle", Rows(r => r.Contains("Nightly | Completed | Idle")).Last());
 				Assert.True(File.Exists(Path.Combine(management.DataRoot, "a", "source", "f.txt")));
 
@@ -183,7 +212,7 @@ namespace Tests.EBSAddIn
 				Select("Weekly");
 				Assert.False(Task("Run job now").Enabled);
 				Task("Monitor running job").PerformClick();
-				Assert.Equal(new[] { "Run backup now", "Backup report", "Weekly on Branch office" }, watcher.Seen);
+				Assert.Equal(new[] { "Run backup now", "Nightly on " + Environment.MachineName, "Backup report", "Weekly on Branch office" }, watcher.Seen);
 			}
 
 			Select("Nightly");

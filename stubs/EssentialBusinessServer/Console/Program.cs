@@ -16,6 +16,8 @@ namespace EBSConsole
 		[STAThread]
 		static void Main(string[] args)
 		{
+			// Mono's ListView draws the groups (a machine's jobs) only with visual styles on.
+			Application.EnableVisualStyles();
 			Application.Run(CreateForm(args.Select(file => Assembly.LoadFrom(Path.GetFullPath(file))).ToArray()));
 		}
 

@@ -62,7 +62,12 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 			{
 				Task run = task;
 				Button button = new Button { Text = task.Name, Width = 170, Image = task.Icon == null ? null : task.Icon.ToBitmap(), ImageAlign = ContentAlignment.MiddleLeft, Tag = task };
-				button.Click += delegate { run.Run(Selected); ShowSelected(); };
+				button.Click += delegate
+				{
+					// A task that fails shows its error, and the console goes on.
+					try { run.Run(Selected); } catch (Exception e) { MessageBox.Show(e.Message, run.Name); }
+					ShowSelected();
+				};
 				taskPanel.Controls.Add(button);
 			}
 			view.Controls.AddRange(new Control[] { list, groupPanel, taskPanel, detailBox });
@@ -100,7 +105,8 @@ namespace Microsoft.EssentialBusinessServer.Console.ObjectModel
 			list.BeginUpdate();
 			list.Items.Clear();
 			list.Groups.Clear();
-			groupPanel.Controls.Clear();
+			while (groupPanel.Controls.Count > 0)
+				groupPanel.Controls[0].Dispose();
 			foreach (IGrouping<string, Tuple<T, ListGroup<T>>> group in objects.Select(o => Tuple.Create(o, grouping == null ? null : grouping(o)))
 				.GroupBy(pair => pair.Item2 == null ? "" : pair.Item2.Name).OrderBy(group => group.Key))
 			{

@@ -11,7 +11,8 @@ using WelmeVio.BA.EBS;
 namespace WelmeVio.Forms
 {
 	/// <summary>
-	/// Follows a running execution of a job on a machine's service, reading it again each second.
+	/// Follows a running execution of a job on a machine's service, reading it again each second:
+	/// its steps and detail as its run reports them to the service, until it ends.
 	/// </summary>
 	public class MonitorForm : Form
 	{
@@ -21,7 +22,8 @@ namespace WelmeVio.Forms
 		private EBSServerInstance instance;
 		private string jobName;
 		private Guid executionGuid;
-		private Activity execution;
+		private string executionKey;
+		private ActivityCollection execution;
 
 		public MonitorForm()
 		{
@@ -45,7 +47,7 @@ namespace WelmeVio.Forms
 			this.jobName = jobName;
 			this.executionGuid = executionGuid;
 			Text = jobName + " on " + computerDescription;
-			execution = root.AddActivityAtomic("execution", jobName + " on " + computerDescription);
+			execution = root.AddActivityCollection("execution", jobName + " on " + computerDescription);
 			if (!Follow())
 				throw new InvalidOperationException(jobName + " is not running on " + computerName);
 			monitor.BindToActivity(root);
@@ -58,7 +60,12 @@ namespace WelmeVio.Forms
 		private bool Follow()
 		{
 			EBSBackupJob job = instance.FetchJobs().FirstOrDefault(j => j.JobName == jobName);
-			if (job != null && job.MonitorExecutionGuid == executionGuid)
+			bool running = job != null && job.MonitorExecutionGuid == executionGuid;
+			if (running)
+				executionKey = job.MonitorExecutionKey;
+			if (executionKey != null)
+				Show(instance.FetchActivity(executionKey));
+			if (running)
 			{
 				execution.Start();
 				return true;
@@ -67,6 +74,24 @@ namespace WelmeVio.Forms
 				execution.End(job.LastResultStatus == BackupExecutionStatus.Completed.ToString() ? ActivityStatus.Completed : ActivityStatus.Failed);
 			timer.Stop();
 			return false;
+		}
+
+		/// <summary>
+		/// Shows the steps and the detail that the run reported.
+		/// </summary>
+		private void Show(Activity reported)
+		{
+			if (reported == null)
+				return;
+			execution.Detail = reported.Detail;
+			foreach (Activity step in (ActivityCollection)reported)
+			{
+				Activity shown = execution[step.Key] ?? execution.AddActivityAtomic(step.Key, step.Description);
+				if (step.Status == ActivityStatus.Running)
+					shown.Start();
+				else if (step.Status != ActivityStatus.NotStarted)
+					shown.End(step.Status);
+			}
 		}
 
 		public void Reset()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using WelmeVio.Activities;
 using WelmeVio.BA.BackupJobs;
 using WelmeVio.BA.Daemons.Core;
 using WelmeVio.Commands.Remoting;
@@ -38,7 +39,21 @@ namespace WelmeVio.BA.EBS
 
 		internal JobsProxy Jobs
 		{
-			get { return new FlexibleBADaemonProxy(new BADaemonCommandInvoker(new TcpConnectionSpecification(Address, TcpPort))).Jobs; }
+			get { return Proxy.Jobs; }
+		}
+
+		private FlexibleBADaemonProxy Proxy
+		{
+			get { return new FlexibleBADaemonProxy(new BADaemonCommandInvoker(new TcpConnectionSpecification(Address, TcpPort))); }
+		}
+
+		/// <summary>
+		/// The activity that a run of the execution reports to the machine's service, with its
+		/// steps and detail; null when there is none.
+		/// </summary>
+		public Activity FetchActivity(string executionKey)
+		{
+			return Proxy.Activities.FetchActivity(executionKey);
 		}
 
 		/// <summary>

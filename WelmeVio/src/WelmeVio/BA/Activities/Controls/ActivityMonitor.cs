@@ -7,8 +7,9 @@ namespace WelmeVio.BA.Activities.Controls
 {
 	/// <summary>
 	/// Follows an activity collection: a row per activity with its status, the steps of a row
-	/// indented under it, and under them the detail of the latest started row, in the view its ActivityDetailDisplay names. It reads the
-	/// activities twice a second, so they may change on any thread.
+	/// indented under it, and under them the detail of the latest started row, in the view its
+	/// ActivityDetailDisplay names, else as text. It reads the activities twice a second, so they
+	/// may change on any thread.
 	/// </summary>
 	public class ActivityMonitor : UserControl
 	{
@@ -69,9 +70,7 @@ namespace WelmeVio.BA.Activities.Controls
 		private void ShowDetail(object detail)
 		{
 			ActivityDetailDisplayAttribute display = (ActivityDetailDisplayAttribute)Attribute.GetCustomAttribute(detail.GetType(), typeof(ActivityDetailDisplayAttribute));
-			if (display == null)
-				return;
-			Type viewType = Type.GetType(display.TypeName, true);
+			Type viewType = display == null ? typeof(TextDetail) : Type.GetType(display.TypeName, true);
 			Control view;
 			if (!views.TryGetValue(viewType, out view))
 			{
@@ -82,6 +81,14 @@ namespace WelmeVio.BA.Activities.Controls
 				detailPanel.Controls.Add(view);
 			}
 			((IActivityDetail)view).ActivityDetail = detail;
+		}
+
+		/// <summary>
+		/// Shows a detail that names no view of its own as its text.
+		/// </summary>
+		private class TextDetail : Label, IActivityDetail
+		{
+			public object ActivityDetail { set { Text = value.ToString(); } }
 		}
 
 		protected override void Dispose(bool disposing)

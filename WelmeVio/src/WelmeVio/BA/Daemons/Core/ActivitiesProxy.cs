@@ -1,3 +1,4 @@
+using WelmeVio.Activities;
 using WelmeVio.Commands.Remoting;
 
 namespace WelmeVio.BA.Daemons.Core
@@ -17,6 +18,11 @@ namespace WelmeVio.BA.Daemons.Core
 		public ServerSideActivity CreateServerSideActivity(string name, string description)
 		{
 			return new ServerSideActivity(invoker, (string)invoker.Invoke(FlexibleBADaemonProxy.Command("CreateServerSideActivity", name, description)));
+		}
+
+		public Activity FetchActivity(string key)
+		{
+			return (Activity)invoker.Invoke(FlexibleBADaemonProxy.Command("FetchActivity", key));
 		}
 	}
 }

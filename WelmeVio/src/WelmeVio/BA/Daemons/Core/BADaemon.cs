@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -12,12 +13,12 @@ namespace WelmeVio.BA.Daemons.Core
 {
 	/// <summary>
 	/// The service's backup daemon: serves jobs, starts their executions, keeps the activities
-	/// that other processes report (each change is logged), and serves settings to the clients
-	/// that go through it.
+	/// that other processes report (each change is logged) and gives them to clients, and serves
+	/// settings to the clients that go through it.
 	/// </summary>
 	public class BADaemon : CommandDaemon
 	{
-		private Dictionary<string, Activity> activities = new Dictionary<string, Activity>();
+		private ConcurrentDictionary<string, Activity> activities = new ConcurrentDictionary<string, Activity>();
 
 		public static BADaemon CreateInstance()
 		{
@@ -91,8 +92,27 @@ namespace WelmeVio.BA.Daemons.Core
 
 		public string CreateServerSideActivity(string name, string description)
 		{
-			activities[name] = new Activity(name, description);
+			activities[name] = new ActivityCollection(name, description);
 			return name;
+		}
+
+		/// <summary>
+		/// A step of the activity, kept under "&lt;activity key&gt;/&lt;name&gt;".
+		/// </summary>
+		public string AddServerSideStep(string key, string name, string description)
+		{
+			activities[key + "/" + name] = ((ActivityCollection)activities[key]).AddActivityAtomic(name, description);
+			return key + "/" + name;
+		}
+
+		/// <summary>
+		/// The activity kept under the key, with its steps and details; null when there is none.
+		/// </summary>
+		public Activity FetchActivity(string key)
+		{
+			Activity activity;
+			activities.TryGetValue(key, out activity);
+			return activity;
 		}
 
 		public void StartActivity(string key)

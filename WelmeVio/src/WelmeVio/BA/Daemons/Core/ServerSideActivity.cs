@@ -17,6 +17,14 @@ namespace WelmeVio.BA.Daemons.Core
 			this.key = key;
 		}
 
+		/// <summary>
+		/// A step of this activity, shown under it.
+		/// </summary>
+		public ServerSideActivity AddStep(string name, string description)
+		{
+			return new ServerSideActivity(invoker, (string)invoker.Invoke(FlexibleBADaemonProxy.Command("AddServerSideStep", key, name, description)));
+		}
+
 		public void Start()
 		{
 			invoker.Invoke(FlexibleBADaemonProxy.Command("StartActivity", key));
