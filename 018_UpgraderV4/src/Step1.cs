@@ -232,8 +232,10 @@ namespace UpgraderV4
 				{
 					// Perform the copying of the files.
 					this.migrator.PerformUpgrade();
+					foreach (string note in this.migrator.Notes)
+						EventLog.LogEvent(EventLevel.Warning, "UpgraderV4", note);
 
-					activity.End(ActivityStatus.Completed);
+					activity.End(this.migrator.Notes.Count == 0 ? ActivityStatus.Completed : ActivityStatus.Warning);
 				}
 				catch (Exception exception)
 				{

@@ -144,7 +144,14 @@ namespace UninstallComponents
             // Nothing is deactivated unless the licence grants CanInstall.
             if (!BALicenseManager.GetInstance().HasCapability(BACapabilities.CanInstall))
                 return;
+            DeactivateKeys();
+        }
 
+        /// <summary>
+        /// Gives the activated keys back to the activation server, or asks support to.
+        /// </summary>
+        protected void DeactivateKeys()
+        {
             // Only non-empty keys known to the activation manager are collected, so products that
             // were never activated are skipped.
             List<String> keys = new List<String>();

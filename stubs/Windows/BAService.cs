@@ -1,6 +1,7 @@
 // Stand-in for the Windows service control manager of the backup product's service: the service
-// is this project's 002 under mono-service. Start runs it (its lock file Windows\BAService.lock
-// under the data root), Stop sends it SIGTERM; both wait up to the timeout given, in seconds.
+// is this project's 002 under mono-service, one for each data root (BACKUPASSIST_DATA in its
+// environment). Start runs this data root's (its lock file Windows\BAService.lock under the data
+// root), Stop sends it SIGTERM; both wait up to the timeout given, in seconds.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -36,7 +37,7 @@ namespace WelmeVio.BA.ServiceProcess
 		}
 
 		/// <summary>
-		/// The process ids of the running service.
+		/// The process ids of the running service of this data root.
 		/// </summary>
 		private static List<int> RunningServices()
 		{
@@ -44,16 +45,21 @@ namespace WelmeVio.BA.ServiceProcess
 			foreach (string process in Directory.GetDirectories("/proc"))
 			{
 				int pid;
-				string commandLine;
+				string commandLine, root = null;
 				try
 				{
 					commandLine = File.ReadAllText(Path.Combine(process, "cmdline"));
+					if (!int.TryParse(Path.GetFileName(process), out pid) || !commandLine.Contains("mono-service") || !commandLine.Contains("BackupAssistService.exe"))
+						continue;
+					foreach (string variable in File.ReadAllText(Path.Combine(process, "environ")).Split('\0'))
+						if (variable.StartsWith("BACKUPASSIST_DATA="))
+							root = variable.Substring("BACKUPASSIST_DATA=".Length);
 				}
 				catch (Exception)
 				{
 					continue;
 				}
-				if (int.TryParse(Path.GetFileName(process), out pid) && commandLine.Contains("mono-service") && commandLine.Contains("BackupAssistService.exe"))
+				if (ProductData.RootFor(root) == ProductData.Root)
 					running.Add(pid);
 			}
 			return running;

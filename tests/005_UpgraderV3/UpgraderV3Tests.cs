@@ -80,13 +80,13 @@ namespace Tests.UpgraderV3
 					Assert.Equal(new[] { "The settings Broken could not be read: set them again in version 6.", "The job Old was not carried over: version 6 already has a job 4.job." }, UpgradeLogic.Instance.ManualMigrationRequired.Cast<string>());
 					Assert.Contains("<td valign=top>The job Nightly: Schedule=Daily 23:00</tr>", report);
 					Assert.Equal(report, File.ReadAllText(Directory.GetFiles(Path.Combine(service.DataRoot, "Printers", "Default")).Single()));
-					ServiceProcess.Until(() => Tests.UpgraderV4.UpgraderV4Tests.Console().Count > 0);
-					Assert.NotEmpty(Tests.UpgraderV4.UpgraderV4Tests.Console());
+					ServiceProcess.Until(() => Tests.UpgraderV4.UpgraderV4Tests.Console(service.DataRoot).Count > 0);
+					Assert.NotEmpty(Tests.UpgraderV4.UpgraderV4Tests.Console(service.DataRoot));
 				}
 				finally
 				{
 					BAService.ServiceStop(BAServiceType.BackupAssist, 30);
-					Tests.UpgraderV4.UpgraderV4Tests.Console().ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
+					Tests.UpgraderV4.UpgraderV4Tests.Console(service.DataRoot).ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
 				}
 			}
 		}

@@ -217,8 +217,8 @@ namespace Tests.EBSAddIn
 
 			Select("Nightly");
 			Task("Launch console").PerformClick();
-			ServiceProcess.Until(() => Tests.UpgraderV4.UpgraderV4Tests.Console().Count > 0);
-			List<int> consoles = Tests.UpgraderV4.UpgraderV4Tests.Console();
+			ServiceProcess.Until(() => Tests.UpgraderV4.UpgraderV4Tests.Console(management.DataRoot).Count > 0);
+			List<int> consoles = Tests.UpgraderV4.UpgraderV4Tests.Console(management.DataRoot);
 			consoles.ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
 			Assert.NotEmpty(consoles);
 		}

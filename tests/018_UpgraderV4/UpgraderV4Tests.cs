@@ -7,6 +7,8 @@ using System.Threading;
 using System.Windows.Forms;
 using Tests.WelmeVio;
 using global::WelmeVio.BA.ServiceProcess;
+using global::WelmeVio.Commands.Remoting;
+using global::WelmeVio.Settings;
 using global::WelmeVio.BackupAssist.Setup;
 using UpgraderV4;
 using Xunit;
@@ -43,6 +45,7 @@ namespace Tests.UpgraderV4
 		[Fact]
 		public void TheMigrationRestartsTheServiceCopiesTheDataTriesTheKeysAndFinishLaunchesVersion6()
 		{
+			using (ServiceProcess other = new ServiceProcess())
 			using (ServiceProcess service = new ServiceProcess())
 			using (new DataRoot(service.DataRoot))
 			{
@@ -52,8 +55,19 @@ namespace Tests.UpgraderV4
 				using (Stream settings = File.Create(Path.Combine(v4, "Settings", "Preferences.settings")))
 					new BinaryFormatter().Serialize(settings, new Hashtable { { "smtpHost", "mail.local" } });
 				File.WriteAllText(Path.Combine(v4, "Jobs", "7.job"), "Name=Old\n");
+				File.WriteAllText(Path.Combine(v4, "Jobs", "1.job"), "Name=V4 Weekly\n");
+				Directory.CreateDirectory(Path.Combine(service.DataRoot, "Jobs"));
+				File.WriteAllText(Path.Combine(service.DataRoot, "Jobs", "1.job"), "Name=V6 Existing\n");
 				File.WriteAllText(Path.Combine(v4, "Licence.xml"), "<Licence><Product name='v5' key='V5-LEGACY-KEY' primary='true'/></Licence>");
+				// A service of another data root, on ports of its own, which the migration leaves alone.
+				Environment.SetEnvironmentVariable("BACKUPASSIST_DATA", other.DataRoot);
+				RemotingSettings.IpcPortName = "Other" + Guid.NewGuid().ToString("N");
+				RemotingSettings.TcpPort = 0;
+				StaticSettings.Save(typeof(RemotingSettings));
+				Environment.SetEnvironmentVariable("BACKUPASSIST_DATA", service.DataRoot);
+				other.Start();
 				service.Start();
+				string migrated = new BackupAssistRegistry().GetValue("V4SettingsMigrated");
 				Step1 step = null;
 				try
 				{
@@ -69,28 +83,35 @@ namespace Tests.UpgraderV4
 					}
 					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Settings", "Preferences.settings")));
 					Assert.True(File.Exists(Path.Combine(service.DataRoot, "Jobs", "7.job")));
+					Assert.Equal("Name=V6 Existing\n", File.ReadAllText(Path.Combine(service.DataRoot, "Jobs", "1.job")));
+					Assert.Contains("The job 1.job was not carried over: version 6 already has a job 1.job.", service.Log("BackupAssist.log"));
+					Assert.False(other.HasExited);
 					Assert.True(new BackupAssistV4Migrator(new BackupAssistRegistry(), new V4DataFinder("")).HasMigrated);
 					Assert.Contains("Service started", service.Log("BackupAssist.log").Substring(service.Log("BackupAssist.log").IndexOf("Service stopped")));
-					ServiceProcess.Until(() => Console().Count > 0);
-					Assert.NotEmpty(Console());
+					ServiceProcess.Until(() => Console(service.DataRoot).Count > 0);
+					Assert.NotEmpty(Console(service.DataRoot));
 				}
 				finally
 				{
-					new BackupAssistRegistry().SetValue("V4SettingsMigrated", "false");
+					if (migrated == null)
+						Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\BackupAssist").DeleteValue("V4SettingsMigrated", false);
+					else
+						new BackupAssistRegistry().SetValue("V4SettingsMigrated", migrated);
 					BAService.ServiceStop(BAServiceType.BackupAssist, 30);
-					Console().ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
+					Console(service.DataRoot).ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
 				}
 			}
 		}
 
-		// The processes of the version 6 console, BackupAssist.exe.
-		internal static System.Collections.Generic.List<int> Console()
+		// The processes of the version 6 console, BackupAssist.exe, that a test started on its data root.
+		internal static System.Collections.Generic.List<int> Console(string dataRoot)
 		{
 			System.Collections.Generic.List<int> pids = new System.Collections.Generic.List<int>();
 			foreach (string process in Directory.GetDirectories("/proc"))
 				try
 				{
-					if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains("BackupAssist.exe"))
+					if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains("BackupAssist.exe")
+						&& File.ReadAllText(Path.Combine(process, "environ")).Contains("BACKUPASSIST_DATA=" + dataRoot + "\0"))
 						pids.Add(int.Parse(Path.GetFileName(process)));
 				}
 				catch (Exception) { }

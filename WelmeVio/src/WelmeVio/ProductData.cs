@@ -11,13 +11,17 @@ namespace WelmeVio
 	{
 		public static string Root
 		{
-			get
-			{
-				string root = Environment.GetEnvironmentVariable("BACKUPASSIST_DATA");
-				if (string.IsNullOrEmpty(root))
-					root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "BackupAssist");
-				return Path.GetFullPath(root);
-			}
+			get { return RootFor(Environment.GetEnvironmentVariable("BACKUPASSIST_DATA")); }
+		}
+
+		/// <summary>
+		/// The root that a value of BACKUPASSIST_DATA (null when unset) gives.
+		/// </summary>
+		public static string RootFor(string variable)
+		{
+			if (string.IsNullOrEmpty(variable))
+				variable = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "BackupAssist");
+			return Path.GetFullPath(variable);
 		}
 
 		/// <summary>

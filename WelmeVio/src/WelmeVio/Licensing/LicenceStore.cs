@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -10,7 +12,7 @@ namespace WelmeVio.Licensing
 	///   &lt;Licence trialExpires="2027-01-31"&gt;
 	///     &lt;Product name="..." key="..." primary="true" trial="false" capabilities="CanInstall,..."/&gt;
 	///     &lt;Activation key="..." code="..."/&gt;
-	/// With no store the product is unlicensed and its trial over.
+	/// With no store, or one that cannot be read, the product is unlicensed and its trial over.
 	/// </summary>
 	internal static class LicenceStore
 	{
@@ -19,7 +21,16 @@ namespace WelmeVio.Licensing
 		public static XmlElement Load(string file)
 		{
 			XmlDocument store = new XmlDocument();
-			store.LoadXml(File.Exists(file) ? File.ReadAllText(file) : "<Licence/>");
+			try
+			{
+				store.LoadXml(File.ReadAllText(file));
+				if (store.DocumentElement.GetAttribute("trialExpires").Length > 0)
+					DateTime.Parse(store.DocumentElement.GetAttribute("trialExpires"), CultureInfo.InvariantCulture);
+			}
+			catch (Exception)
+			{
+				store.LoadXml("<Licence/>");
+			}
 			return store.DocumentElement;
 		}
 	}

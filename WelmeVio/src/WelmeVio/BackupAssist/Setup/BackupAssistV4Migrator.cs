@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace WelmeVio.BackupAssist.Setup
@@ -10,6 +11,11 @@ namespace WelmeVio.BackupAssist.Setup
 	{
 		private readonly BackupAssistRegistry registry;
 		private readonly V4DataFinder finder;
+
+		/// <summary>
+		/// What the upgrade left for the user to look at: the jobs that version 6 already had.
+		/// </summary>
+		public readonly List<string> Notes = new List<string>();
 
 		public BackupAssistV4Migrator(BackupAssistRegistry registry, V4DataFinder finder)
 		{
@@ -40,7 +46,8 @@ namespace WelmeVio.BackupAssist.Setup
 		}
 
 		/// <summary>
-		/// Copies each setting into the version 6 store, and the jobs beside the version 6 jobs.
+		/// Copies each setting into the version 6 store, and the jobs beside the version 6 jobs; a job
+		/// that version 6 already has is left alone and noted.
 		/// </summary>
 		public void PerformUpgrade()
 		{
@@ -48,7 +55,10 @@ namespace WelmeVio.BackupAssist.Setup
 				Daemons.Settings.SettingsCommandDaemon.Write(Path.GetFileNameWithoutExtension(file), Daemons.Settings.SettingsCommandDaemon.ReadFile(file));
 			if (Directory.Exists(finder.JobsFolder))
 				foreach (string job in Directory.GetFiles(finder.JobsFolder, "*.job"))
-					File.Copy(job, Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job)), true);
+					if (File.Exists(Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job))))
+						Notes.Add("The job " + Path.GetFileName(job) + " was not carried over: version 6 already has a job " + Path.GetFileName(job) + ".");
+					else
+						File.Copy(job, Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job)));
 		}
 
 		public bool HasMigrated
