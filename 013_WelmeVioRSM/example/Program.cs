@@ -80,6 +80,12 @@ namespace RSMExample
 				Console.WriteLine("{0}: {1} (code {2})", e.GetType().Name, e.Message, e.ErrorCode);
 				return 1;
 			}
+			catch (Exception e)
+			{
+				// E.g. a malformed guid, or a service that cannot be started.
+				Console.WriteLine("{0}: {1}", e.GetType().Name, e.Message);
+				return 1;
+			}
 			Console.WriteLine("Usage: RSMExample libraries [all|tape|active] | library <guid|name> | drives | pools | pool <full name>");
 			Console.WriteLine("       | tape|eject|dismount|inventory|prepare|usage <drive guid> | label <drive guid> <name> <description>");
 			Console.WriteLine("       | service [status|start|stop]");

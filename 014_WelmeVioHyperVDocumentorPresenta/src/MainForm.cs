@@ -542,8 +542,8 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
                             {
                                 tw.Dispose();
                             }
-                            string oldResourceImgFolder = AppDomain.CurrentDomain.BaseDirectory + "Template" + Path.DirectorySeparatorChar + "imgs" + Path.DirectorySeparatorChar;
-                            // Only the top-level files of Template\imgs are copied, and files with
+                            string oldResourceImgFolder = AppDomain.CurrentDomain.BaseDirectory + "Template" + Path.DirectorySeparatorChar + "Imgs" + Path.DirectorySeparatorChar;
+                            // Only the top-level files of Template\Imgs are copied, and files with
                             // the same name are overwritten. imgFolderLocation must keep its
                             // trailing separator, because CopyFiles joins paths by plain
                             // concatenation.

@@ -5,19 +5,16 @@ using System.Windows.Forms;
 namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
 {
     /// <summary>
-    /// Shows a report file, as its HTML text.
+    /// Shows a report file in a browser.
     /// </summary>
     public class ReportDisplay : Form
     {
-        private TextBox reportText = new TextBox();
+        private WebBrowser reportBrowser = new WebBrowser();
 
         public ReportDisplay(Point location)
         {
-            this.reportText.Dock = DockStyle.Fill;
-            this.reportText.Multiline = true;
-            this.reportText.ReadOnly = true;
-            this.reportText.ScrollBars = ScrollBars.Both;
-            this.Controls.Add(this.reportText);
+            this.reportBrowser.Dock = DockStyle.Fill;
+            this.Controls.Add(this.reportBrowser);
             this.ClientSize = new Size(640, 480);
             this.StartPosition = FormStartPosition.Manual;
             this.Location = location;
@@ -26,7 +23,8 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
         public void SetReportHtml(string htmlFilePath)
         {
             this.Text = htmlFilePath;
-            this.reportText.Text = File.ReadAllText(htmlFilePath);
+            this.reportBrowser.Navigate("about:blank");
+            this.reportBrowser.Document.Write(File.ReadAllText(htmlFilePath));
         }
     }
 }

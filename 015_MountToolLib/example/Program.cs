@@ -57,15 +57,26 @@ namespace MountToolExample
 						return 0;
 				}
 			}
+			catch (IndexOutOfRangeException)
+			{
+				// A verb without its arguments.
+				Usage();
+				return 1;
+			}
 			catch (Exception e)
 			{
 				Console.Error.WriteLine(e.Message);
 				return 1;
 			}
+			Usage();
+			return 2;
+		}
+
+		static void Usage()
+		{
 			Console.Error.WriteLine("MountToolExample quickrestore <backup target> <VM caption> <VHD path>...");
 			Console.Error.WriteLine("MountToolExample mount <VHD file> <drive letter>");
 			Console.Error.WriteLine("MountToolExample disks | find \\\\.\\PHYSICALDRIVE<n> | online <n> | clean <n> | init <n>");
-			return 2;
 		}
 
 		/// <summary>

@@ -27,7 +27,19 @@ namespace MountImageExample
 				Console.Error.WriteLine("MountImageExample <backup folder> [<folder to copy the VHD files to>]");
 				return;
 			}
-			Application.Run(CreateForm(args[0], args.Length > 1 ? args[1] : null));
+			Form form;
+			try
+			{
+				form = CreateForm(args[0], args.Length > 1 ? args[1] : null);
+			}
+			catch (IOException e)
+			{
+				// E.g. a folder that holds no WindowsImageBackup.
+				Console.Error.WriteLine(e.Message);
+				Environment.ExitCode = 1;
+				return;
+			}
+			Application.Run(form);
 		}
 
 		/// <summary>

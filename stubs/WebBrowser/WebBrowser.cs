@@ -1,7 +1,7 @@
 // Stand-in for Internet Explorer's WebBrowser control, which has no engine under Mono: it keeps the
-// page written into it and shows its text, a line per paragraph, heading or row; Print hands the
-// page to the print spooler stand-in through IEPrinter, on the default printer, the spool folder
-// Printers\Default under the data root.
+// page written into it and shows its text (not its head), a line per paragraph, heading or row;
+// Print hands the page to the print spooler stand-in through IEPrinter, on the default printer, the
+// spool folder Printers\Default under the data root.
 using System.IO;
 using System.Net;
 using System.Text;
@@ -39,7 +39,9 @@ namespace System.Windows.Forms
 		internal void Write(string text)
 		{
 			html.Append(text);
-			AppendText(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<(p|tr|h1)[ >]", "\r\n$0"), "<[^>]*>", "")));
+			// The head is not shown; a cell ends with a tab.
+			text = Regex.Replace(text, "<head>.*?</head>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase).Replace("</td>", "\t");
+			AppendText(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<(p|tr|h[1-6])[ >]", "\r\n$0"), "<[^>]*>", "")));
 		}
 
 		public void Print()

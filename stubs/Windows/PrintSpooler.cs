@@ -1,7 +1,9 @@
 // Stand-in for Internet Explorer's page printing and the Windows print spooler: a printer is a
 // folder Printers\<name> under the data root, and each job becomes a file there holding the page
-// it was given. A printer without a folder does not exist, and printing to it fails.
+// it was given, numbered after the highest number there. A printer without a folder does not
+// exist, and printing to it fails.
 using System.IO;
+using System.Linq;
 
 namespace WelmeVio.HelperApplications
 {
@@ -12,7 +14,7 @@ namespace WelmeVio.HelperApplications
 			string spool = Path.Combine(ProductData.Root, "Printers", printer);
 			if (!Directory.Exists(spool))
 				throw new IOException(string.Format("The printer '{0}' does not exist", printer));
-			int job = Directory.GetFiles(spool).Length + 1;
+			int job = Directory.GetFiles(spool).Select(file => int.TryParse(Path.GetFileName(file).Split('_')[0], out int number) ? number : 0).DefaultIfEmpty(0).Max() + 1;
 			File.WriteAllText(Path.Combine(spool, job.ToString("D4") + "_" + documentName), page);
 		}
 	}

@@ -37,7 +37,7 @@ class Program
 				{
 					restored = File.ReadAllBytes(items[i]).Length > 0;
 				}
-				catch (IOException)
+				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
 				{
 					restored = false;
 				}

@@ -87,6 +87,14 @@ namespace Tests.BAExecutorWinApp
 				Executor(service, "tc");
 				Assert.Contains("TestDetails=Could not find a part of the path", File.ReadAllText(config));
 
+				// A destination that may not be written (sysfs, even for root), or none, fails as well.
+				File.WriteAllText(config, "Destination=/sys\nStartedProcessId=1\n");
+				Executor(service, "tc");
+				Assert.Contains("TestDetails=Access to the path \"/sys/TestConnection.tmp\" is denied.", File.ReadAllText(config));
+				File.WriteAllText(config, "StartedProcessId=1\n");
+				Executor(service, "tc");
+				Assert.Contains("TestDetails=The test names no destination.", File.ReadAllText(config));
+
 				File.WriteAllText(config, "Destination=" + service.DataRoot + "\n");
 				Executor(service, "tc");
 				Assert.Contains("TestDetails=" + new TimeoutException().Message, File.ReadAllText(config));

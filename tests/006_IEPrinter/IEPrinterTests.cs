@@ -40,6 +40,11 @@ namespace Tests.IEPrinter
 				run.Run("IEPrinter.exe", "Office " + Path.Combine(run.DataRoot, "r1.html") + " file://" + Path.Combine(run.DataRoot, "r2.html"), run.DataRoot);
 				Assert.Equal(0, run.ExitCode);
 				Assert.Equal(new[] { "0001_r1.html=<html>one</html>", "0002_r2.html=<html>two</html>" }, Spool(run, "Office"));
+
+				// A job taken out of the spool leaves no gap that the next job would fill.
+				File.Delete(Path.Combine(run.DataRoot, "Printers", "Office", "0001_r1.html"));
+				run.Run("IEPrinter.exe", "Office " + Path.Combine(run.DataRoot, "r1.html"), run.DataRoot);
+				Assert.Equal(new[] { "0002_r2.html=<html>two</html>", "0003_r1.html=<html>one</html>" }, Spool(run, "Office"));
 			}
 		}
 

@@ -113,6 +113,7 @@ namespace Tests.HyperVConfigReporter
 					Assert.Contains("<h2>InitialStore.xml</h2>", report);
 					Assert.Contains("S-1-5-32-544", report);
 					Assert.True(File.Exists(Path.Combine(folder, "Imgs", "logo.png")));
+					Assert.Contains("<img src=\"Imgs/logo.png\"", report);
 
 					((CheckBox)Field(form, "chkGenerateSecurity")).Checked = false;
 					Call(form, "btnGenerateReport_Click", null, EventArgs.Empty);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -46,13 +47,22 @@ namespace WelmeVio.BA.BackupDestinations
 
 		/// <summary>
 		/// Writes and removes a file at the destination, and saves the result; throws the IO error
-		/// of a destination that cannot be reached or written.
+		/// of a destination that is not named, or cannot be reached or written.
 		/// </summary>
 		public void PerformTest()
 		{
-			string destination = values["Destination"];
+			string destination;
+			if (!values.TryGetValue("Destination", out destination))
+				throw new IOException("The test names no destination.");
 			string probe = Path.Combine(destination, "TestConnection.tmp");
-			File.WriteAllText(probe, "test");
+			try
+			{
+				File.WriteAllText(probe, "test");
+			}
+			catch (UnauthorizedAccessException e)
+			{
+				throw new IOException(e.Message, e);
+			}
 			File.Delete(probe);
 			TestCompleted = true;
 			TestDetails = "The destination " + destination + " can be reached and written.";
