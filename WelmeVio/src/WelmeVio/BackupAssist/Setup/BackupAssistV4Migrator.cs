@@ -55,10 +55,13 @@ namespace WelmeVio.BackupAssist.Setup
 				Daemons.Settings.SettingsCommandDaemon.Write(Path.GetFileNameWithoutExtension(file), Daemons.Settings.SettingsCommandDaemon.ReadFile(file));
 			if (Directory.Exists(finder.JobsFolder))
 				foreach (string job in Directory.GetFiles(finder.JobsFolder, "*.job"))
-					if (File.Exists(Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job))))
+				{
+					string target = Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job));
+					if (File.Exists(target))
 						Notes.Add("The job " + Path.GetFileName(job) + " was not carried over: version 6 already has a job " + Path.GetFileName(job) + ".");
 					else
-						File.Copy(job, Path.Combine(ProductData.Folder("Jobs"), Path.GetFileName(job)));
+						File.Copy(job, target);
+				}
 		}
 
 		public bool HasMigrated
