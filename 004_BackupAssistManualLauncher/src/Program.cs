@@ -111,10 +111,10 @@ namespace BackupAssistManualLauncher
 				// The run is recorded only after RunNow succeeds, using the time it reports.
 				FlexibleBADaemonProxy.Instance.Jobs.UpdateJobForRunNow(backupJob, runNowConfig.RunNowTime, out statusMessage);
 			}
-			catch
+			catch (Exception e)
 			{
-				// Notification of service not running
-				MessageBox.Show("Communication with the BackupAssist service failed.  Please make sure that the service is running.");
+				// Notification of service not running, with the error that occurred
+				MessageBox.Show("Communication with the BackupAssist service failed.  Please make sure that the service is running.\n\n" + e.Message);
 			}
 		}
 

@@ -82,7 +82,7 @@ namespace CopyAssist
                     {
                         if (np.UNCPath.ToUpper() == driveUNC.ToUpper())
                         {
-                            np.DriveLetter = uncDrive;
+                            np.DriveLetter = uncDrive.Length >= 2 ? uncDrive.Substring(0, 2) : uncDrive;
                             np.DriveLabel = Drive.GetDriveLabel(uncDrive[0]);
                             found = true;
                             break;
@@ -113,8 +113,9 @@ namespace CopyAssist
 
         public List<IDriveInfo> GetNetworkDriveInfos()
         {
-            // Returns a new list each call, so callers cannot change the stored array through it.
-            return new List<IDriveInfo>(GlobalNetworkPathList);
+            // Returns a new list each call, so callers cannot change the stored array through it;
+            // empty before any path was added or updated.
+            return new List<IDriveInfo>(GlobalNetworkPathList ?? new NetworkPath[0]);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace WelmeVio.RSM
 		public string ERROR_NOT_READY { get { return "ERROR_NOT_READY"; } }
 		public string ERROR_NO_NETWORK { get { return "ERROR_NO_NETWORK"; } }
 		public string ERROR_OBJECT_NOT_FOUND { get { return "ERROR_OBJECT_NOT_FOUND"; } }
+		public string ERROR_RESOURCE_NOT_FOUND { get { return "ERROR_RESOURCE_NOT_FOUND"; } }
 		public string ERROR_TIMEOUT { get { return "ERROR_TIMEOUT"; } }
 		public string ERROR_WRITE_PROTECT { get { return "ERROR_WRITE_PROTECT"; } }
 		public string INVALID_HANDLE_VALUE { get { return "INVALID_HANDLE_VALUE"; } }

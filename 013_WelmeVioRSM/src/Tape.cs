@@ -73,7 +73,7 @@ namespace WelmeVio.RSM
 		/// </summary>
 		internal Tape(Guid tapeGuid, RSMWrapper suppliedSession)
 		{
-			mySession = new RSMWrapper(true);
+			mySession = suppliedSession;
 			if (tapeGuid == Guid.Empty)
 			{
 				guid = Guid.Empty;
@@ -194,7 +194,7 @@ namespace WelmeVio.RSM
 
 		/// <summary>
 		/// When several partitions exist, the error is logged and the first GUID the service
-		/// returned is used.
+		/// returned is used. When there is none, the error is logged and Guid.Empty returned.
 		/// </summary>
 		internal Guid GetPartition()
 		{
@@ -203,6 +203,7 @@ namespace WelmeVio.RSM
 			if (logicalGuids.Length <= 0)
 			{
 				LogError(ErrorLevel.Debug, LogCategory.ErrorCantFindPartition, string.Format(CantFindPartitionText, this.Name));
+				return Guid.Empty;
 			}
 			if (logicalGuids.Length > 1)
 			{

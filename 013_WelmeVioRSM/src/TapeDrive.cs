@@ -338,13 +338,14 @@ namespace WelmeVio.RSM
 			try
 			{
 				myTapeAPI = new TapeAPI(this.info.SzDeviceName);
-				TapeAPI.TapeParameters parameters = myTapeAPI.TapeInfo;
 				
 				// Rewind our drive & then forward to end of data. Otherwise, some drives report silly capacities.
 				if (myTapeAPI.Rewind())
 				{
 					if (myTapeAPI.ForwardToEnd())
 					{
+						// Read at end of data, so capacity and remaining are those of this position.
+						TapeAPI.TapeParameters parameters = myTapeAPI.TapeInfo;
 						// Now, get our information
 						ulong absPos = 0;
 						ulong used1 = 0;

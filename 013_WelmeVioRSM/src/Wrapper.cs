@@ -110,8 +110,8 @@ namespace WelmeVio.RSM
 			}
 			
             		// e2 is cleared at the start of each try, so only an exception from the final
-            		// try reaches the error handler.
-            		if (e2 != null)
+            		// try, or a final try that returned no valid handle, reaches the error handler.
+            		if (e2 != null || sessionHandle == (int)APIErrors.INVALID_HANDLE_VALUE)
 			{
 				NTMSErrorHandler.ResultHandler(sessionHandle, CFunction.OpenSession);
 			}

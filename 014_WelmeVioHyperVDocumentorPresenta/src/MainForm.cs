@@ -166,7 +166,6 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
             string hostReportXslt = null;
             try
             {
-                Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("fr-FR");
                 var _templateResource = new System.Resources.ResourceManager("WelmeVio.HyperVDocumentor.Presentation.WinForm.Template.Template", GetType().Assembly);
 
                 //WelmeVio.HyperVDocumentor.Presentation.WinForm.Template.Template.resources
@@ -214,6 +213,7 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
 
         void MainForm_Load(object sender, EventArgs e)
         {
+            Thread waitDialogThread = null;
             try
             {
                 DiagnosticHelperUtility.WriteTraceLine("Hyper V licensing check");
@@ -231,7 +231,7 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
                 DiagnosticHelperUtility.WriteTraceLine("Hyper V UI application start");
                 // The wait dialog is shown before the VM list loads and is closed only after the
                 // panel check boxes are built.
-                Thread waitDialogThread = InitializeWaitDialog(lsLoadingHyperVClientConfigurations);
+                waitDialogThread = InitializeWaitDialog(lsLoadingHyperVClientConfigurations);
                 LoadVirtualMachineConfig();
 
                 var bindingSource1 = new BindingSource
@@ -294,6 +294,9 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
             catch (Exception ex)
             {
                 DiagnosticHelperUtility.WriteTraceLine(string.Format("Hyper V UI application start exception{0} stacktrace {1}", ex.Message, ex.StackTrace));
+                // A failure while the wait dialog is up closes it too.
+                if (waitDialogThread != null && waitDialogThread.IsAlive)
+                    CleanUpWaitDialog(waitDialogThread, this);
 
                 MessageBox.Show(ex.Message + ex.StackTrace); // should never happen, but useful for debugging crashes in env for clients
             }
@@ -387,7 +390,15 @@ namespace WelmeVio.HyperVDocumentor.Presentation.WinForm
                 return;
             }
 
-            GenerateReports(gridVirtualMachines.SelectedConfigs);
+            try
+            {
+                GenerateReports(gridVirtualMachines.SelectedConfigs);
+            }
+            finally
+            {
+                // A report that failed leaves the button usable again.
+                btnGenerateReport.Enabled = true;
+            }
         }
 
         /// <summary>

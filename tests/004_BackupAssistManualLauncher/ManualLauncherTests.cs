@@ -99,7 +99,8 @@ namespace Tests.BackupAssistManualLauncher
 				service.Start();
 				Launch("1", "-u", "x");
 				Launch("7", "-u");
-				Assert.Equal(new[] { Failure, "Invalid parameter.\n-u : unattended\n-d : don't disable scheduled backup\n-i : unattended and don't disable scheduled backup", Failure }, watcher.Seen);
+				Assert.Equal(new[] { Failure + "\n\nConnection refused", "Invalid parameter.\n-u : unattended\n-d : don't disable scheduled backup\n-i : unattended and don't disable scheduled backup",
+					Failure + "\n\nCould not find file \"" + Path.Combine(service.DataRoot, "Jobs", "7.job") + "\"" }, watcher.Seen);
 				Assert.DoesNotContain("RunNowCount", JobFile(service, "1"));
 			}
 		}

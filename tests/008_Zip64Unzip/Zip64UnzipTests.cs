@@ -97,6 +97,11 @@ namespace Tests.Zip64Unzip
 				ProgramController declined = Run(false, null, zip);
 				Assert.True(declined.UserAborted);
 				Assert.Equal("Exiting...", messages[messages.Count - 1]);
+
+				// The extension is dropped whatever its case.
+				ProgramController upper = Run(null, null, MakeZip("C.ZIP", null, false, "a.txt"));
+				Assert.True(upper.Success);
+				Assert.Equal(Path.Combine(dir, "C"), upper.OutputPath);
 			}
 			finally
 			{

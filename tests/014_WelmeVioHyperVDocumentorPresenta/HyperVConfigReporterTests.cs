@@ -17,10 +17,9 @@ namespace Tests.HyperVConfigReporter
 		private readonly CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
 		private readonly DataRoot root = new DataRoot();
 
-		// The form sets the thread's UI culture, and has settings and logs go through its daemons.
+		// The form has settings and logs go through its daemons.
 		public void Dispose()
 		{
-			Thread.CurrentThread.CurrentUICulture = culture;
 			global::WelmeVio.Settings.SettingsBase.UseServer = false;
 			global::WelmeVio.Daemons.StandardLogging.StandardLoggingDaemonProxy.UseServer = false;
 			root.Dispose();
@@ -49,6 +48,7 @@ namespace Tests.HyperVConfigReporter
 			using (WindowWatcher watcher = new WindowWatcher("Activate", "OK"))
 			{
 				MainForm form = new MainForm();
+				Assert.Equal(culture, Thread.CurrentThread.CurrentUICulture);
 				form.Show();
 				Assert.True(form.IsDisposed);
 				Assert.Contains("Product activation", watcher.Seen);

@@ -121,6 +121,9 @@ namespace Tests.MountToolLib
 			Assert.StartsWith("VM : Server1 - Message : " + vms + "/Disk2.avhd : ", points.Errors[QuickRestorePointsError.General]);
 			Assert.Equal("2", File.ReadAllText(Path.Combine(target, "Disk2.avhd")));
 			Assert.Equal("other", File.ReadAllText(Path.Combine(target, "Disk2.vhd")));
+
+			// The snapshot that cannot be renamed fails the call alone too.
+			Assert.False(CreateRestorePoints(target, out points, vms + "/Disk2.avhd"));
 		}
 
 		[Fact]
@@ -266,6 +269,29 @@ namespace Tests.MountToolLib
 			Assert.Equal("GPT", disk.Style);
 			Assert.False(disk.ReadOnly);
 			Assert.Single(disk.Volumes);
+		}
+
+		[Fact]
+		public void ADiskpartThatDoesNotEndTimesOut()
+		{
+			// A diskpart in the current folder, where it is looked for first, that notes its
+			// process id and then does not end for a minute.
+			string hang = Directory.CreateDirectory(Path.Combine(root.Path, "hang")).FullName;
+			string pidFile = Path.Combine(hang, "pid");
+			File.WriteAllText(Path.Combine(hang, "diskpart.exe"), "#!/bin/sh\necho $$ > " + pidFile + "\nexec sleep 60\n");
+			Mono.Unix.Native.Syscall.chmod(Path.Combine(hang, "diskpart.exe"), Mono.Unix.Native.FilePermissions.ACCESSPERMS);
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(hang);
+			try
+			{
+				Assert.Equal("Operation timed out whilst initializing the device", Assert.Throws<Exception>(() => DiskPart.DiskPartExecute("HELP CONVERT", 1)).Message);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(cwd);
+				ServiceProcess.Until(() => File.Exists(pidFile) && File.ReadAllText(pidFile).EndsWith("\n"));
+				System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(pidFile))).Kill();
+			}
 		}
 	}
 }

@@ -156,9 +156,9 @@ namespace Zip64Unzip
 					{
 						string ext = Path.GetExtension(zipFileToUnzip);
 						string zipfileDir = Directory.GetCurrentDirectory();
-						// Only ".zip" is stripped; e.g. "c.tar" unzips into a folder named "c.tar"
-						// in the current directory.
-						if (!new System.Collections.Generic.List<string>(new string[] {".zip"}).Contains(ext))
+						// Only ".zip", in any case, is stripped; e.g. "c.tar" unzips into a folder
+						// named "c.tar" in the current directory.
+						if (!new System.Collections.Generic.List<string>(new string[] {".zip"}).Contains(ext.ToLowerInvariant()))
 						{
 							outputPath = Path.Combine(zipfileDir, Path.GetFileName(zipFileToUnzip));
 						}
@@ -247,7 +247,7 @@ namespace Zip64Unzip
 			{
 				// Thrown outside the try, so a missing unzipper escapes Run instead of being
 				// reported as a failed unzip.
-				throw new ArgumentNullException("An IUnzipper must be provided!", "unzipper");
+				throw new ArgumentNullException("unzipper", "An IUnzipper must be provided!");
 			}
 
 			try 

@@ -618,20 +618,28 @@ namespace CopyAssist.Popups
 		}
 		#endregion
 
+		// Each handler acts on the button being checked only: acting on the one being unchecked
+		// would set its option back while another is being selected.
 		private void radioButtonAddNewFiles_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!radioButtonAddNewFiles.Checked)
+				return;
 			SelectedOption = OverwritingOptions.AddNewFilesOnly;
 			UpdateExample_AddNewFiles();
 		}
 
 		private void radioButtonUpdateCopy_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!radioButtonUpdateCopy.Checked)
+				return;
 			SelectedOption = OverwritingOptions.AddNewCopyUpdatedFilesOnly;
 			UpdateExample_UpdateCopy();
 		}
 
 		private void radioButtonMirror_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!radioButtonMirror.Checked)
+				return;
 			SelectedOption = OverwritingOptions.Mirror;
 			UpdateExample_Mirror();
 		}

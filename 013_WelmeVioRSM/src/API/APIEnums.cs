@@ -235,12 +235,13 @@ namespace WelmeVio.RSM.API
 	}
 
 	/// <summary>
-	/// Summary description for LocationType.
+	/// Summary description for LocationType. The values are those of the same objects in
+	/// NtmsObjectsTypes.
 	/// </summary>
 	public enum LocationType
 	{
-		NTMS_STORAGESLOT = 0,
+		NTMS_STORAGESLOT = 16,
 		NTMS_DRIVE       = 5,
-		NTMS_IEPORT      = 12
+		NTMS_IEPORT      = 8
 	}
 }

@@ -455,14 +455,17 @@ namespace WelmeVio.RSM.API
 						}
 					}
 				// For Eject and OpenSession, the code is checked again against the thread's last
-				// Win32 error. Every other function throws right away.
+				// Win32 error, unless that is this same code. Every other function throws right away.
 				case NTMSConstants.ERROR_INVALID_HANDLE :
 					switch (callingFunction)
 					{
 						case CFunction.Eject:
 						case CFunction.OpenSession:
 							// check the last win32 error
-							ResultHandler(Marshal.GetLastWin32Error(), callingFunction);
+							int lastWin32Error = Marshal.GetLastWin32Error();
+							if (lastWin32Error == result)
+								goto default;
+							ResultHandler(lastWin32Error, callingFunction);
 							// If the recursive call returns without throwing, control reaches the
 							// unknown-error log and throw below. So Eject and OpenSession never
 							// return normally from this case.
@@ -703,7 +706,7 @@ namespace WelmeVio.RSM.API
 				// neither the code nor the function name is logged.
 				case NTMSConstants.ERROR_RESOURCE_NOT_FOUND:
 					// write to the event log event text
-					EventLog.LogDebug(thisLogCategory.Category, thisLogCategory.ERROR_TIMEOUT, ResourceNotFoundText);
+					EventLog.LogDebug(thisLogCategory.Category, thisLogCategory.ERROR_RESOURCE_NOT_FOUND, ResourceNotFoundText);
 					throw(new RSMBlockedException(ResourceNotFoundText));
 
 				// An unlisted code is logged with its numeric value in {0} and thrown as an

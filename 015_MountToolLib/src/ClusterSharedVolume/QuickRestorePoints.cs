@@ -242,8 +242,8 @@ namespace MountToolLib.ClusterSharedVolume
                         }
                         catch (Exception ex)
                         {
-                            // If the child is not created, the renamed parent keeps its .vhd name,
-                            // because the move back below runs only on success.
+                            // If the child is not created, the renamed parent still gets its
+                            // .avhd name back below; only the reconnect is left out.
                             restorePointRequiredCreated = false;
 
                             string message = String.Format( "Failed to create child {0} based on parent {1}. {2}",
@@ -253,11 +253,11 @@ namespace MountToolLib.ClusterSharedVolume
                         }
                         if (!string.IsNullOrEmpty(tempParentVhdFullPath.LogicalPath))
                         {
+                            // Restore the snapshot escapade where there was a distinction between avhd and vhd at the start.
+                            // Both avhd and vhd now needed (as the .avhd parents the actual important data!)
+                            File.Move(tempParentVhdFullPath.LogicalPath, translatedSourceVhdFullPath.LogicalPath);
                             if (restorePointRequiredCreated)
                             {
-                                // Restore the snapshot escapade where there was a distinction between avhd and vhd at the start.
-                                // Both avhd and vhd now needed (as the .avhd parents the actual important data!)
-                                File.Move(tempParentVhdFullPath.LogicalPath, translatedSourceVhdFullPath.LogicalPath);
                                 try
                                 {
                                     MSAPIMountable.APIReconnectVHD(qrVhdFullPath.LogicalPath, translatedSourceVhdFullPath.LogicalPath, true);
@@ -277,13 +277,14 @@ namespace MountToolLib.ClusterSharedVolume
                     }
                     catch (Exception ex)
                     {
+                        restorePointRequiredCreated = false;
                         EventLog.LogEvent(EventLevel.Error, "QuickRestorePoints",
                             String.Format("Failed to create a quick restore point for {0}. {1}", vmName, ex.Message));
                         recordError( QuickRestorePointsError.General, vmName, string.Format( "{0} : {1}",
                                 sourceVhdFullPath.LogicalPath,ex.Message) );
                     }
-                    // Only the create and reparent failures clear this flag; errors reaching the
-                    // outer handler are recorded in Errors without changing it.
+                    // Create, reparent and other failures clear this flag; errors reaching the
+                    // outer handler are also recorded in Errors.
                     allRestorePointsCreated &= restorePointRequiredCreated;
                 }
             }

@@ -35,15 +35,17 @@ namespace WelmeVio.IO
 					isRelative = false;
 
 				string cd = string.Empty;
+				// A share's root \\server\share spans four segments, a drive's one.
+				int rootSegments = dir.StartsWith(@"\\") ? 4 : 1;
 				
 				foreach (string path in dir.Split('\\'))
 				{
 					if (isRelative == false)
 					{
-						// The first segment of a rooted path is the root itself, which already
-						// exists, so it is only remembered with a trailing separator.
-						cd = path + '\\';
-						isRelative = true;
+						// The root segments of a rooted path already exist, so they are only
+						// remembered with a trailing separator.
+						cd += path + '\\';
+						isRelative = --rootSegments == 0;
 					}
 					else
 					{

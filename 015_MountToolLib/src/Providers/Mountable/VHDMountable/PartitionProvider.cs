@@ -47,25 +47,37 @@ namespace MountToolLib.Providers.Mountable.VHDMountable
             _processInfo.UseShellExecute = false;
             _processInfo.RedirectStandardOutput = true;
             System.Diagnostics.Process _process = System.Diagnostics.Process.Start(_processInfo);
-            // The wait is capped at 15000 ms, and reading the output goes ahead whether or not
-            // diskpart has finished.
-            _process.WaitForExit(15000); // Give the DiskPart executable 15 seconds to finish executing
-
-            // Read the process output
-            System.IO.StreamReader _outputReader = _process.StandardOutput;
-            string _outputLine;
-            do
+            try
             {
-                _outputLine = _outputReader.ReadLine();
-                // ReadLine returns null at the end of the stream, so running out of output before
-                // a matching line means the disk is reported as not online.
-                if (_outputLine == null)
+                // The wait is capped at 15000 ms; a diskpart that has not finished by then reports
+                // the disk as not online.
+                if (!_process.WaitForExit(15000)) // Give the DiskPart executable 15 seconds to finish executing
                 {
                     return false;
                 }
-            } while (!(_outputLine.Contains("Status") && _outputLine.Contains("Online")));
 
-            return true;
+                // Read the process output
+                System.IO.StreamReader _outputReader = _process.StandardOutput;
+                string _outputLine;
+                do
+                {
+                    _outputLine = _outputReader.ReadLine();
+                    // ReadLine returns null at the end of the stream, so running out of output before
+                    // a matching line means the disk is reported as not online.
+                    if (_outputLine == null)
+                    {
+                        return false;
+                    }
+                } while (!(_outputLine.Contains("Status") && _outputLine.Contains("Online")));
+
+                return true;
+            }
+            finally
+            {
+                // The process and the script are released however the answer was found.
+                _process.Dispose();
+                System.IO.File.Delete(diskpartScript);
+            }
         }
 
         /// <summary>
@@ -175,14 +187,14 @@ namespace MountToolLib.Providers.Mountable.VHDMountable
 
 
                     System.IO.StreamReader reader = proc.StandardOutput;
+                    // The output is read on its own, so a diskpart that does not end cannot hold up
+                    // the polls below.
+                    System.Threading.Tasks.Task<string> output = reader.ReadToEndAsync();
 
                     bool exited = false;
 
                     for (int iTimout = 0; iTimout < timeoutSeconds * 2; iTimout++)
                     {
-                        outputLine = reader.ReadToEnd();
-                        sb.Append(outputLine);
-
                         if (proc.HasExited)
                         {
                             exited = true;
@@ -191,11 +203,11 @@ namespace MountToolLib.Providers.Mountable.VHDMountable
 
                         System.Threading.Thread.Sleep(500);
                     }
-                    // A final read picks up any output written between the last poll and the exit.
-                    outputLine = reader.ReadToEnd();
-                    sb.Append(outputLine);
                     if (!exited)
                         throw new Exception(lsTimeOut);
+                    // The whole output, once diskpart has closed it.
+                    outputLine = output.Result;
+                    sb.Append(outputLine);
                     if (proc.ExitCode != 0)
                         throw new Exception(lsError + " " + proc.ExitCode + "\n\n" + sb.ToString());
                     return sb.ToString();
