@@ -45,6 +45,8 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
 
             string exbackupRestorePath = ExBackupRestoreExePath;
             bool retryExBackupOnError = false;
+            // Set by a failing exit code of the tool or output that cannot be parsed.
+            bool restoreFailed = false;
             do
             {
                 Process process = new Process();
@@ -101,6 +103,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                         }
                         catch (Exception)
                         {
+                            restoreFailed = true;
                             break;
                         }
                         nextLine = null;
@@ -142,6 +145,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                 }
                 catch (Exception)
                 {
+                    restoreFailed = true;
                 }
                 try
                 {
@@ -154,18 +158,20 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                     pr.Update(parser);
                     activities.Detail = pr;
                 }
+                restoreFailed |= process.ExitCode != 0;
                 try
                 {
-                    // Exceptions from recording the completion are swallowed, so the activity
-                    // still ends as succeeded.
+                    // Exceptions from recording the completion are swallowed; they do not change
+                    // how the activity ends.
                     ExbackupCompletion exc = new ExbackupCompletion(restoreDir, "exbackupRestore.log", process.ExitCode);
                 }
                 catch
                 {
                 }
             } while (retryExBackupOnError);
-            // The activity always ends as succeeded, whatever exit code the tool returned.
-            activities.End(ActivityStatus.Succeeded);
+            // The activity ends as failed when the tool returned a failing exit code or its output
+            // could not be parsed.
+            activities.End(restoreFailed ? ActivityStatus.Failed : ActivityStatus.Succeeded);
         }
 
         static string ExBackupRestoreExePath

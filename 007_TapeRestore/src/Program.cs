@@ -214,10 +214,13 @@ namespace TapeRestore {
                                 }
                                 catch (Exception e) 
                                 {
-                                    // An IO failure only sets isFinished, so the loop stops after
-                                    // this pass; the rename below still runs for this file.
+                                    // An IO failure sets isFinished, so the loop stops after this
+                                    // pass; the part of the file read so far is removed, not
+                                    // restored.
                                     Console.WriteLine("\nIO error! " + e.ToString());
                                     isFinished = true;
+                                    File.Delete(tempPath);
+                                    continue;
                                 }
                                 finally {
                                     // it is possible that we reached here due to an exception
@@ -228,16 +231,15 @@ namespace TapeRestore {
 
                                 // The restored name keeps only the last segment of the path
                                 // recorded on tape, so every file lands directly in the
-                                // destination folder; two files with the same name end as one,
-                                // since the later one replaces the earlier.
-                                string destinationFilename = Path.Combine(destinationDirectory, Path.GetFileName(tapefileTemp.FullPath));
+                                // destination folder; a name an earlier file took gets a number,
+                                // e.g. "report (2).txt", so neither is lost.
+                                string fileName = Path.GetFileName(tapefileTemp.FullPath);
+                                string destinationFilename = Path.Combine(destinationDirectory, fileName);
                                 try 
                                 {
-                                    // File.Move throws when the target exists, so an earlier file
-                                    // with the same name is deleted first.
-                                    if (File.Exists(destinationFilename))
+                                    for (int number = 2; File.Exists(destinationFilename); number++)
                                     {
-                                        File.Delete(destinationFilename);
+                                        destinationFilename = Path.Combine(destinationDirectory, Path.GetFileNameWithoutExtension(fileName) + " (" + number + ")" + Path.GetExtension(fileName));
                                     }
 
                                     File.Move(tempPath, destinationFilename);

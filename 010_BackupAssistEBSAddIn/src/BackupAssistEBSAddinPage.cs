@@ -324,12 +324,14 @@ namespace BackupAssistEBSAddIn
 		}
 
 		/// <summary>
-		/// The message from RunNow is not shown, so the task gives the user no result text.
+		/// The message of a run that failed to start is shown; a confirmation the user cancelled
+		/// has none.
 		/// </summary>
 		protected virtual object RunNowUI(EBSBackupJob job, object huh)
 		{
 			string message;
-			job.RunNow(out message);
+			if (!job.RunNow(out message) && message != null)
+				MessageBox.Show(message);
 			return null;
 		}
 
@@ -371,11 +373,14 @@ namespace BackupAssistEBSAddIn
 			try
 			{
 				// Reset runs only after the modal dialog closes. If SetActivity or ShowDialog
-				// throws, Reset is skipped and the message box is shown.
-				MonitorForm form = new MonitorForm();
-				form.SetActivity(job.ComputerName, job.ComputerDescription, job.JobName, job.MonitorExecutionGuid);
-				form.ShowDialog();
-				form.Reset();
+				// throws, Reset is skipped and the message box is shown. The form is disposed
+				// either way.
+				using (MonitorForm form = new MonitorForm())
+				{
+					form.SetActivity(job.ComputerName, job.ComputerDescription, job.JobName, job.MonitorExecutionGuid);
+					form.ShowDialog();
+					form.Reset();
+				}
 			}
 			catch (Exception e)
 			{

@@ -32,8 +32,8 @@ namespace TestID {
       WelmeVio.UserId.TestProcessAsUser test = new WelmeVio.UserId.TestProcessAsUser();
       if (test.ISOK()) {
         try {
-          // Create returns an open stream that is not disposed here.
-          System.IO.File.Create(System.IO.Path.Combine(currentDir, fileName));
+          // Create returns an open stream, closed at once: only the marker is wanted.
+          System.IO.File.Create(System.IO.Path.Combine(currentDir, fileName)).Close();
         }
         catch (Exception e) {
           WelmeVio.Logging.EventLog.AlternateLog("TestID", "Failed to write file: " + e.ToString());

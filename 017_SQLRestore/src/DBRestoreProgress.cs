@@ -120,6 +120,7 @@ namespace SQLRestore
 		{
 			// Unlike LogMessage, this appends every message, including empty ones.
 			log.AppendLine( msg );
+			a.Detail = this;
 		}
 
 		/// <summary>

@@ -455,6 +455,11 @@ namespace SQLRestore
 					{
 						this.auth = auth;
 					}
+					else
+					{
+						// The failure is shown before the logon is asked for again.
+						MessageBox.Show(ex.Message, lsSQLAuthFormTitle);
+					}
 				}
 			}
 			while (!success);

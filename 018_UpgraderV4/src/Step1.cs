@@ -88,7 +88,7 @@ namespace UpgraderV4
 		/// <summary>
 		/// Builds and runs the migration activities. Each helper catches its own exceptions and
 		/// ends its activity as Failed, Warning or Skipped. A failing step therefore never stops
-		/// the later ones, and the root always ends Completed.
+		/// the later ones; the root ends Failed when one failed, else Completed.
 		/// </summary>
 		public class Step1Controller
 		{
@@ -137,7 +137,10 @@ namespace UpgraderV4
 
 				return this.root;
 			}
-			public void DoActivities()
+			/// <summary>
+			/// True when no step failed.
+			/// </summary>
+			public bool DoActivities()
 			{
 				this.root.Start();
 
@@ -153,8 +156,12 @@ namespace UpgraderV4
 
 				this.ServicesStartV4(this.root["2"]);				
 				this.ServicesRestartV4(this.root["3"]);
-		
-				this.root.End(ActivityStatus.Completed);
+
+				bool failed = false;
+				foreach (Activity step in this.root)
+					failed |= step.Status == ActivityStatus.Failed;
+				this.root.End(failed ? ActivityStatus.Failed : ActivityStatus.Completed);
+				return !failed;
 			}
 			#endregion
 
@@ -414,7 +421,7 @@ namespace UpgraderV4
 				return;
 			}
 
-			// Cancel is not re-enabled afterwards; only Next is.
+			// Cancel is re-enabled afterwards only when the migration failed; else Next is.
 			this.OnRequestButtonsDisable(new WizardAction[] { WizardAction.Cancel });
 
 			// Set before DoEvents so a click processed while the events are pumped returns early
@@ -425,15 +432,22 @@ namespace UpgraderV4
 			// Lets the wait cursor appear before the UI thread blocks in DoActivities.
 			Application.DoEvents();
 
-			this.controller.DoActivities();
+			bool succeeded = this.controller.DoActivities();
 
 			this.UseWaitCursor = false;
-			// Shown whenever DoActivities returns; each step's own outcome is visible in the
-			// activity tree.
-			this.migrationSuccessfulLabel.Show();
-			this.migrationSuccessfulPictureBox.Show();
+			// Shown only when no step failed; each step's own outcome is visible in the activity
+			// tree. After a failure the migration is not finished: Cancel leaves the wizard.
+			if (succeeded)
+			{
+				this.migrationSuccessfulLabel.Show();
+				this.migrationSuccessfulPictureBox.Show();
 
-			this.OnRequestButtonsEnable(new WizardAction[] { WizardAction.Next });
+				this.OnRequestButtonsEnable(new WizardAction[] { WizardAction.Next });
+			}
+			else
+			{
+				this.OnRequestButtonsEnable(new WizardAction[] { WizardAction.Cancel });
+			}
 		}
 
 		#region Windows Form Designer generated code

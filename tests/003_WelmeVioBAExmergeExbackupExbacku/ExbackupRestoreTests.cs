@@ -30,8 +30,14 @@ namespace Tests.ExbackupRestore
 				string log = service.Log("BackupAssist.log");
 				Assert.Contains("Activity: restore of MBX1: started", log);
 				Assert.Contains("Activity: restore of MBX1: Quarterly on MAILSERVER01 (2.1); Bob: 2 of 2 processed, 1 successful, finished; Jürgen: 1 of 1 processed, 1 successful, finished", log);
-				Assert.EndsWith("Activity: restore of MBX1: ended Succeeded", log.Trim());
+				Assert.EndsWith("Activity: restore of MBX1: ended Failed", log.Trim());
 				Assert.Contains("exbackup finished with exit code 1", File.ReadAllText(Path.Combine(folder, "exbackupRestore.log")));
+
+				// Once every item restores, the tool ends with 0 and so does the activity.
+				File.WriteAllText(Path.Combine(folder, "Bob", "2.msg"), "again");
+				service.Run(Wrapper, folder, service.DataRoot);
+				Assert.EndsWith("Activity: restore of MBX1: ended Succeeded", service.Log("BackupAssist.log").Trim());
+				Assert.Contains("exbackup finished with exit code 0", File.ReadAllText(Path.Combine(folder, "exbackupRestore.log")));
 			}
 		}
 

@@ -42,6 +42,28 @@ namespace Tests.TapeRestore
 		}
 
 		[Fact]
+		public void FilesOfOneNameAreKeptApartAndAFileCutShortIsNotRestored()
+		{
+			using (ServiceProcess run = new ServiceProcess())
+			{
+				TapeImageWriter.Write(run.DataRoot, "TAPE0", false,
+					@"C:\a\report.txt", Encoding.UTF8.GetBytes("A"), @"C:\b\report.txt", Encoding.UTF8.GetBytes("B"), "big.bin", Bytes(150000));
+				// The tape ends inside big.bin: its last block is missing.
+				using (FileStream image = File.OpenWrite(Path.Combine(run.DataRoot, "Tapes", "TAPE0", "tape.img")))
+					image.SetLength(image.Length - (5 + 150000 - 2 * 65536));
+				string dest = Directory.CreateDirectory(Path.Combine(run.DataRoot, "restore")).FullName;
+
+				string output = Restore(run, dest);
+				Assert.Contains("Restored : " + Path.Combine(dest, "report (2).txt"), output);
+				Assert.Equal("A", File.ReadAllText(Path.Combine(dest, "report.txt")));
+				Assert.Equal("B", File.ReadAllText(Path.Combine(dest, "report (2).txt")));
+				Assert.Contains("IO error! WelmeVio.Tape.NoMoreDataException", output);
+				Assert.DoesNotContain("big.bin", output);
+				Assert.Equal(2, Directory.GetFiles(dest).Length);
+			}
+		}
+
+		[Fact]
 		public void EachRefusalPrintsItsMessage()
 		{
 			using (ServiceProcess run = new ServiceProcess())

@@ -103,12 +103,14 @@ namespace Tests.SQLRestore
 				watcher.Fill = form =>
 				{
 					TextBox[] boxes = form.Controls.OfType<TextBox>().ToArray();
+					if (boxes.Length == 0)
+						return;
 					boxes[0].Text = "sa";
 					boxes[1].Text = watcher.Seen.Count == 1 ? "wrong" : "secret";
 				};
 				container.Auth = null;
 				Assert.True(container.Authenticate());
-				Assert.Equal(2, watcher.Seen.Count);
+				Assert.Equal(3, watcher.Seen.Count);
 			}
 			Exception error;
 			Assert.True(container.SqlDb.TestConnection(serverName, container.Auth, out error));

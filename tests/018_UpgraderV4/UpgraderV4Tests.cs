@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
@@ -100,6 +101,52 @@ namespace Tests.UpgraderV4
 					BAService.ServiceStop(BAServiceType.BackupAssist, 30);
 					Console(service.DataRoot).ForEach(pid => System.Diagnostics.Process.GetProcessById(pid).Kill());
 				}
+			}
+		}
+
+		[Fact]
+		public void AMigrationWithAFailedStepIsNotShownAsSucceededAndOffersCancel()
+		{
+			// Version 4 settings, and no service running: stopping it fails.
+			using (DataRoot root = new DataRoot())
+			{
+				Directory.CreateDirectory(Path.Combine(root.Path, "v4", "Settings"));
+				using (Stream settings = File.Create(Path.Combine(root.Path, "v4", "Settings", "Preferences.settings")))
+					new BinaryFormatter().Serialize(settings, new Hashtable { { "smtpHost", "mail.local" } });
+				bool succeededShown = true, finishEnabled = true, cancelEnabled = false;
+				try
+				{
+					Thread loop = Run(form =>
+					{
+						Step1 step = FindStep(form);
+						((Button)typeof(Step1).GetField("migrationButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step)).PerformClick();
+						succeededShown = ((Label)typeof(Step1).GetField("migrationSuccessfulLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step)).Visible;
+						Button finish = Buttons(form).Single(b => b.Text == "Finish"), cancel = Buttons(form).Single(b => b.Text == "Cancel");
+						finishEnabled = finish.Enabled;
+						cancelEnabled = cancel.Enabled;
+						form.Close();
+					});
+					Assert.True(loop.Join(180000));
+					Assert.False(succeededShown);
+					Assert.False(finishEnabled);
+					Assert.True(cancelEnabled);
+					Assert.True(File.Exists(Path.Combine(root.Path, "Settings", "Preferences.settings")));
+				}
+				finally
+				{
+					BAService.ServiceStop(BAServiceType.BackupAssist, 30);
+				}
+			}
+		}
+
+		private static System.Collections.Generic.IEnumerable<Button> Buttons(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				if (child is Button)
+					yield return (Button)child;
+				foreach (Button button in Buttons(child))
+					yield return button;
 			}
 		}
 

@@ -10,6 +10,13 @@ namespace MountToolUI.MountImageWizard.Controls.WizardSteps.MountDriveStep
             {
                 components.Dispose();
             }
+            // The controller outlives this control, so its events stop reaching it here.
+            if (disposing)
+            {
+                controller.DriveLettersAvailableChanged -= new System.EventHandler<DriveLettersAvailableChangedEventArgs>(MountedDriveController_DriveLettersAvailableChanged);
+                controller.RestoreDestinationTypeChanged -= new System.EventHandler(controller_RestoreDestinationTypeChanged);
+                controller.restoreDestinationPathChanged -= new System.EventHandler(controller_restoreDestinationPathChanged);
+            }
             base.Dispose(disposing);
         }
 
