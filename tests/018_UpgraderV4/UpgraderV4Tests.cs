@@ -124,7 +124,7 @@ namespace Tests.UpgraderV4
 						Button finish = Buttons(form).Single(b => b.Text == "Finish"), cancel = Buttons(form).Single(b => b.Text == "Cancel");
 						finishEnabled = finish.Enabled;
 						cancelEnabled = cancel.Enabled;
-						form.Close();
+						form.BeginInvoke(new MethodInvoker(form.Close));
 					});
 					Assert.True(loop.Join(180000));
 					Assert.False(succeededShown);
