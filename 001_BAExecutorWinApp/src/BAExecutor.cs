@@ -171,7 +171,7 @@ namespace BAExecutorWinApp
 						WelmeVio.Logging.ErrorLevel.Error,
 						"BAExecutorWinApp",
 						"BAE002",
-						"Error - the backup execution failed to load. Execution key: " + new String( executionKey.ToCharArray() )
+						"Error - the backup execution failed to load. Execution key: " + executionKey
 						);
 					Close();
 					return;
@@ -184,7 +184,7 @@ namespace BAExecutorWinApp
 						WelmeVio.Logging.ErrorLevel.Error,
 						"BAExecutorWinApp",
 						"BAE001",
-						"Warning - the backup execution status is not 'pending' as expected. The status is " + backupJobExecution.CurrentStatus.ToString() + " for execution " + new String( executionKey.ToCharArray() )
+						"Warning - the backup execution status is not 'pending' as expected. The status is " + backupJobExecution.CurrentStatus.ToString() + " for execution " + executionKey
 					);
 				}
 
