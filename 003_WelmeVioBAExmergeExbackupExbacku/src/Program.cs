@@ -37,8 +37,8 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
 
             string restoreDir = args[0];
             string restoreDirName = Path.GetFileName(restoreDir);
-            var activities = FlexibleBADaemonProxy.Instance.Activities.CreateServerSideActivity(restoreDirName, "restore of " + restoreDirName);
-            activities.Start();
+            var activity = FlexibleBADaemonProxy.Instance.Activities.CreateServerSideActivity(restoreDirName, "restore of " + restoreDirName);
+            activity.Start();
 
             ExbackupParser parser = new ExbackupParser();
             ExbackupProgress pr = new ExbackupProgress(new ExecutionKey("2.1"), "MAILSERVER01", "Quarterly");
@@ -71,7 +71,6 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                 process.Start();
 
                 var standardOutputSr = new SerializingLineBasedStreamReader(process.StandardOutput.CurrentEncoding, new TextReader[] { process.StandardOutput });
-                var tr = standardOutputSr as TextReader;
 
                 DateTime lastActivityUpdate = DateTime.MinValue;
                 bool nextLinePending = false;
@@ -83,7 +82,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                     {
                         // A read failure ends the loop without failing the restore; the lines
                         // still buffered are read after the process exits.
-                        nextLinePending = ExbackupWrapper.ReadLine(tr, ref nextLine);
+                        nextLinePending = ExbackupWrapper.ReadLine(standardOutputSr, ref nextLine);
                     }
                     catch (Exception)
                     {
@@ -117,7 +116,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                     {
                         lastActivityUpdate = DateTimeEx.Now;
                         pr.Update(parser);
-                        activities.Detail = pr;
+                        activity.Detail = pr;
                     }
                 }
                 // Once the process has exited, the reader is told no more input will come, so the
@@ -127,12 +126,12 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                 {
                     // Every remaining line is parsed and reported without the two-second throttle,
                     // so the final figures reach the activity before it is closed.
-                    while (nextLinePending = ExbackupWrapper.ReadLine(tr, ref nextLine))
+                    while (nextLinePending = ExbackupWrapper.ReadLine(standardOutputSr, ref nextLine))
                     {
                         parser.Parse(nextLine);
                         nextLine = null;
                         pr.Update(parser);
-                        activities.Detail = pr;
+                        activity.Detail = pr;
                     }
                     // The last line may come back with no pending flag when the output did not end
                     // in a newline, so it is parsed here to avoid losing it.
@@ -140,7 +139,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                     {
                         parser.Parse(nextLine);
                         pr.Update(parser);
-                        activities.Detail = pr;
+                        activity.Detail = pr;
                     }
                 }
                 catch (Exception)
@@ -156,14 +155,14 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
                 finally
                 {
                     pr.Update(parser);
-                    activities.Detail = pr;
+                    activity.Detail = pr;
                 }
                 restoreFailed |= process.ExitCode != 0;
                 try
                 {
                     // Exceptions from recording the completion are swallowed; they do not change
                     // how the activity ends.
-                    ExbackupCompletion exc = new ExbackupCompletion(restoreDir, "exbackupRestore.log", process.ExitCode);
+                    new ExbackupCompletion(restoreDir, "exbackupRestore.log", process.ExitCode);
                 }
                 catch
                 {
@@ -171,7 +170,7 @@ namespace WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper
             } while (retryExBackupOnError);
             // The activity ends as failed when the tool returned a failing exit code or its output
             // could not be parsed.
-            activities.End(restoreFailed ? ActivityStatus.Failed : ActivityStatus.Succeeded);
+            activity.End(restoreFailed ? ActivityStatus.Failed : ActivityStatus.Succeeded);
         }
 
         static string ExBackupRestoreExePath
