@@ -10,7 +10,7 @@ namespace Tests.ExbackupRestore
 {
 	public class ExbackupRestoreTests
 	{
-		private const string Wrapper = "WelmeVioBAExmergeExbackupExbacku.exe";
+		private const string Wrapper = "WelmeVio.BA.Exmerge.Exbackup.ExbackupRestoreWrapper.exe";
 
 		[Fact]
 		public void RestoresAFolderAndTheServiceFollowsEachMailboxUntilTheActivityEnds()
