@@ -33,7 +33,7 @@ namespace IEPrinter
 				if (args[0].ToLower().Equals("-ini"))
 				{
 					IELog("IEPrinter08", "Getting from ini");
-					iniFile = String.Copy(args[1]);
+					iniFile = args[1];
 					GetPrintersAndFilesFromIni(iniFile, out printers, out files);
 				}
 				else
@@ -57,9 +57,9 @@ namespace IEPrinter
 				// An empty ini (no printers or no files) leaves empty arrays, so indexing [0] here
 				// throws and the run ends with exit code -3, not -2.
 				IELog("IEPrinter11", "# printers: " + printers.Length + 
-					" printer name: " + printers[0].ToString() + 
+					" printer name: " + printers[0] + 
 					" # files: " + files.Length + 
-					" file name: " + files[0].ToString());
+					" file name: " + files[0]);
 				WelmeVio.HelperApplications.IEPrinter.PrintUrls(printers, files);
 			}
 			catch (Exception)
@@ -155,12 +155,12 @@ namespace IEPrinter
 		}
 		private static void GetPrinterAndFilesFromArgs(string [] args, out string printer, out string [] files)
 		{
-			printer = String.Copy(args[0]);
+			printer = args[0];
 			// Every argument after the printer is a file, e.g. 4 args give 3 files.
 			files = new string[args.Length-1];
             for (int i = 1; i < args.Length; i++)
 			{
-				files[i-1] = String.Copy(args[i]);
+				files[i-1] = args[i];
 			}
             
 
