@@ -93,7 +93,7 @@ namespace WelmeVio.VSSCopy
                 // empty path list, so no source files are named; the using block disposes that
                 // manager.
                 if (options.UseVSS) {
-                    using (var cm = CopyManager.Create(options as IVssOptions,
+                    using (var cm = CopyManager.Create(options,
                                                        new List<Path>())) {
                         Console.WriteLine(cm.WriterMetadataCollection.PrettyPrint().ToString());
                     }
@@ -121,7 +121,7 @@ namespace WelmeVio.VSSCopy
             } else {
                 // Reached only when neither listing flag is set, so both roots here came from the
                 // two positional arguments.
-                var treeReplicator = new TreeReplicator(options as Options, sourceRoot, destinationRoot, linkDestRoot);
+                var treeReplicator = new TreeReplicator(options, sourceRoot, destinationRoot, linkDestRoot);
                 // Both log and error text go to standard output; nothing is written to standard
                 // error.
                 treeReplicator.LogEntryText += Console.WriteLine;
