@@ -111,11 +111,9 @@ namespace BackupAssistEBSAddIn
 
 		protected virtual ListColumnCollection<EBSBackupJob> CreateColumns()
 		{
-			ListColumnCollection<EBSBackupJob> columns = null;
-			columns = new ListColumnCollection<EBSBackupJob>();
+			ListColumnCollection<EBSBackupJob> columns = new ListColumnCollection<EBSBackupJob>();
 
-			ListColumn<EBSBackupJob> column = null;
-			column = columns.Add(lsJobName, "DisplayName");
+			ListColumn<EBSBackupJob> column = columns.Add(lsJobName, "DisplayName");
 			column.IsRequired = true;
 			column.IconProvider = ConvertToJobIcon;
 
