@@ -330,10 +330,8 @@ namespace WelmeVio.RSM
 		public bool GetUsage(out ulong capacity, out ulong used)
 		{
 			LogEvent(EventLevel.Information, string.Format(AttemptingGetUsageText, this.DeviceName));
-            	long tempLong = 0;
-			ulong reportedUsed = (ulong)tempLong;
-			used = (ulong)tempLong;
-			capacity = reportedUsed;
+			used = 0;
+			capacity = 0;
 			TapeAPI myTapeAPI = null;
 			try
 			{
