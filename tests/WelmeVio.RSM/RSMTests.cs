@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.RSM
 {
 	/// <summary>
-	/// Runs the library on the NTMS stand-in's database tests/013_WelmeVioRSM/ntms.xml: a tape
+	/// Runs the library on the NTMS stand-in's database tests/WelmeVio.RSM/ntms.xml: a tape
 	/// library (drive 0 holds tape Monday of BackupAssist\LTO Ultrium, drive 1 is not present), an
 	/// optical and a disabled DLT library, and the pools Import, Free (LTO Ultrium, DLT), BackupAssist.
 	/// </summary>
@@ -26,7 +26,7 @@ namespace Tests.RSM
 		public RSMTests()
 		{
 			Directory.CreateDirectory(Path.Combine(root.Path, "RSM"));
-			File.Copy(Path.Combine(ServiceProcess.Bin, "..", "tests", "013_WelmeVioRSM", "ntms.xml"), Path.Combine(root.Path, "RSM", "ntms.xml"));
+			File.Copy(Path.Combine(ServiceProcess.Bin, "..", "tests", "WelmeVio.RSM", "ntms.xml"), Path.Combine(root.Path, "RSM", "ntms.xml"));
 			Directory.CreateDirectory(Path.Combine(root.Path, "Windows"));
 			File.WriteAllText(Path.Combine(root.Path, "Windows", "Services.txt"), "ntmssvc Manual Running\n");
 			Directory.CreateDirectory(Path.Combine(root.Path, "Tapes", "TAPE0"));
