@@ -49,12 +49,12 @@ namespace MountToolUI.MountImageWizard.Controls.WizardSteps.ChooseSnapshotStep
 			}
 		}
 
-		string GetDriveLettersString(IMountableDrive[] driveLetters)
+		string GetDriveLettersString(IMountableDrive[] drives)
 		{
 			StringBuilder returnString = new StringBuilder();
 
-			foreach (IMountableDrive driveLetter in driveLetters)
-				returnString.Append(driveLetter.OriginalSourceString + ", ");
+			foreach (IMountableDrive drive in drives)
+				returnString.Append(drive.OriginalSourceString + ", ");
 
 			// Drops the trailing ", ", so ["C:", "D:"] gives "C:, D:"; an empty array gives "".
 			// Commas or spaces ending the last entry are cut too.
